@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using IXLAVO.Integration.Util;
+using IXLAVO.Integriti.DbObjects;
+using IXLAVO.Integriti.Integration.Interface;
+using IXLAVO.Util;
+using IXLAVO.Util.FileWriting;
+using Newtonsoft.Json;
+
+namespace AxxonIntellectPlugin
+{
+  public static class AxxonIntellectRefreshChildDevices
+  {   
+    public static List<InterfaceTypes.DeviceInfo> RefreshChildDevices(InterfaceTypes.DeviceInfo parentInfo) 
+    {
+      ///////////////////
+      //Camera List//
+      //////////////
+      var deviceList = new List<InterfaceTypes.DeviceInfo>();
+      var connectDetails = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(parentInfo.Data);
+      var log = LoggingOracle.GetLog("AxxonIntellectLogger", "AxxonIntellectLogger.txt", connectDetails.Name);
+      var autoResetEvent = new AutoResetEvent(false);
+      var cameraList = new List<AxxonIntellectCamera>();
+      var _sync = new object();
+      log.LogRefreshStart(parentInfo);
+      cameraList.Clear();
+
+      using(var iidkClient = new IidkClient(connectDetails.IpAddress, connectDetails.UserName, 900, IidkClient.ResponceType.ResponceTypeJson, connectDetails.Password))
+      {
+        EventHandler<IidkClient.MessageEventArgs> onMessageReceived = (s, e) =>
+        {
+          try
+          {
+            var data = JsonConvert.DeserializeObject<AxxonIntellectMessage>(e.Text);
+            if (!data.Result.Equals("success"))
+            {
+              return;
+            }
+
+            if (data.OperationId.Equals("options-search"))
+            {
+              autoResetEvent.Set();
+            }
+            if (!data.OperationId.Equals("cameras-list"))
+            {
+              return;
+            }
+
+            var camera = data.Data.ToObject<AxxonIntellectCamera>();
+            camera.UId = FileLogger.GetHash256(camera.DisplayId, log);
+            cameraList.Add(camera);
+          }
+          catch (Exception ex)
+          {
+            log.LogError("Error while processing a recorder message", ex);
+          }
+        };
+
+        iidkClient.Disconnected += OnDisconnected;
+        iidkClient.MessageReceived += onMessageReceived;
+
+        iidkClient.Connect();
+
+        var autoResetEventWaitHandle = autoResetEvent.WaitOne(TimeSpan.FromSeconds(10));
+
+        if (!iidkClient.IsConnected)
+        {
+          throw new Exception("Could not connect to the recorder " + parentInfo.Name + ".");
+        }
+        log.LogConnected(parentInfo);
+
+        lock (_sync)
+        {
+          log.LogCameraCount(parentInfo, cameraList.Count);
+          foreach (var camera in cameraList)
+          {
+            var deviceInfo = InterfaceTypes.DeviceInfo.NewInterfaceMessage(parentInfo.Id, (object)camera.Id, camera.DisplayId,
+              InterfaceTypes.DeviceType.Camera);
+            deviceInfo.Data = IntegrationSerializeHelper.SerializeItem(camera);
+            deviceList.Add(deviceInfo);
+          }
+        }
+
+        log.LogRefreshEnd(parentInfo);
+        iidkClient.Disconnected -= OnDisconnected;
+        iidkClient.MessageReceived -= onMessageReceived;
+        iidkClient.Disconnect();
+        log.LogChildDevices(parentInfo, parentInfo.Id, deviceList);
+        return deviceList;
+      }
+    }
+
+    private static void OnDisconnected(object sender, EventArgs e)
+    {
+      (sender as IidkClient).LogMessage("Connection to the recorder was closed");
+    }
+  }
+}

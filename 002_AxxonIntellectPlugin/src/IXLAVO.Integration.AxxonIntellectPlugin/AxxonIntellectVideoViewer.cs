@@ -1,0 +1,331 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using IXLAVO.Integriti.Integration.Interface;
+using System.Windows.Forms;
+using IXLAVO.Integriti.Integration.Interface.InterfaceTypes;
+using IXLAVO.Util;
+using IXLAVO.Integration.Util;
+using AxACTIVEXLib;
+using Newtonsoft.Json;
+using Integration.Common;
+using System.Threading;
+
+namespace AxxonIntellectPlugin
+{
+    public class AxxonIntellectVideoViewer : ICCTVVideoViewer
+    {
+        private LoggingOracle logger;
+        private readonly DeviceInfo deviceInfo;
+        private DeviceCapabilities deviceCapabilities;
+        private readonly RecorderConnectionDetails recorder;
+        private readonly AxxonIntellectCamera cameraSpecifics;
+        private StreamMode streamMode;
+        private IViewerNotification viewerNotificationSink;
+        private AxCamMonitor axCamMonitor;
+        private bool cameraAdded;
+        private readonly AutoResetEvent _are = new AutoResetEvent(false);
+        private readonly VideoErrorControl videoErrorControl;
+        private DigitalPtzController digitalController;
+        private PlaybackCommand playbackMode;
+        public AxxonIntellectVideoViewer(DeviceInfo deviceInfo)
+        {
+            this.deviceInfo = deviceInfo;
+            this.videoErrorControl = new VideoErrorControl();
+
+            this.recorder = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(JsonConvert.SerializeObject(deviceInfo.DeviceData));
+            this.logger = new LoggingOracle(deviceInfo.ID, deviceInfo.IntegrationId, JsonConvert.SerializeObject(this.recorder));
+            this.cameraSpecifics = IntegrationSerializeHelper.DeserializeItem<AxxonIntellectCamera>(JsonConvert.SerializeObject(deviceInfo)) ?? new AxxonIntellectCamera();
+        }
+
+        private void Error(string message)
+        {
+            this.videoErrorControl.ShowError(message);
+            throw new Exception(message);
+        }
+
+        public bool InitialiseUI(Control parentPanel, IViewerNotification notifier)
+        {
+            logger.WriteLine(OracleLogLevel.VERBOSE, MethodBase.GetCurrentMethod().Name, 20);
+            this.viewerNotificationSink = notifier;
+
+            this.axCamMonitor = new AxCamMonitor();
+            this.axCamMonitor.BeginInit();
+            this.axCamMonitor.Anchor = AnchorStyles.None;
+            this.axCamMonitor.Dock = DockStyle.Fill;
+            parentPanel.Controls.Add(this.axCamMonitor);
+            this.videoErrorControl.AddVideoControl(this.axCamMonitor);
+
+            this.logger.WriteLine(LogLevel.OUTBOUND, "AddingCam", $"Camera: {this.deviceInfo.ID}");
+
+            this.axCamMonitor.OverlayMode = (int)this.recorder.OverlayMode;
+            this.axCamMonitor.CamButtonsOptions = CamButtonOptionsParser(this.recorder.CamButtonsOptions);
+            this.axCamMonitor.CamMenuOptions = CamButtonOptionsParser(this.recorder.CamMenuOptions);
+            this.axCamMonitor.CamMenuProcessingOptions = CamButtonOptionsParser(this.recorder.CamMenuProcessingOptions);
+            this.axCamMonitor.MainPanelOptions = this.recorder.DisplayCameraName ? 1 : 0;
+
+            this.logger.WriteLine(LogLevel.VERBOSE, "Viewer created", this.deviceInfo.ID);
+
+            this.axCamMonitor.DblClick += axCamMonitor_DblClick;
+            this.axCamMonitor.OnCamListChange += axCamMonitor_OnCamListChange;
+            this.axCamMonitor.OnConnectStateChanged += axCamMonitor_OnConnectStateChanged;
+            this.axCamMonitor.OnMsgReceive += axCamMonitor_OnMsgReceive;
+            this.axCamMonitor.OnVideoFrame += axCamMonitor_OnVideoFrame;
+
+            this.axCamMonitor.EndInit();
+            this.digitalController = DigitalPtzController.ForControl(this.axCamMonitor);
+            return true;
+        }
+
+        private int CamButtonOptionsParser(string camButtonsOptions)
+        {
+            if (string.IsNullOrWhiteSpace(camButtonsOptions))
+                return 0;
+
+            int Flags = 0;
+            foreach (var option in camButtonsOptions.Split(','))
+            {
+                if (Enum.TryParse(option, out CamButtonOptions camButtonOption))
+                    Flags |= (int)camButtonOption;
+                else if (Enum.TryParse(option, out CamMenuOptions camMenuOption))
+                    Flags |= (int)camMenuOption;
+                else if (Enum.TryParse(option, out CamMenuProcessingOptions camMenuProcessingOption))
+                    Flags |= (int)camMenuProcessingOption;
+            }
+            return Flags;
+        }
+
+        private void axCamMonitor_OnVideoFrame(object sender, _DCamMonitorEvents_OnVideoFrameEvent e)
+        {
+            if (e.date > DateTime.MinValue)
+            {
+                viewerNotificationSink.PlaybackTimeChanged(e.date);
+            }
+        }
+        private void axCamMonitor_OnMsgReceive(object sender, _DCamMonitorEvents_OnMsgReceiveEvent e)
+        {
+            this.logger.WriteLine(OracleLogLevel.VERBOSE, "Viewer Message Received", "Camera: " + this.deviceInfo.ID + " " + e.msg.Replace("\r", "\\r").Replace("\n", "\\n"));
+            if (e.msg.Contains("C2C_MAX_BAND==0"))
+            {
+                _are.Set();
+            }
+        }
+        private void axCamMonitor_OnConnectStateChanged(object sender, _DCamMonitorEvents_OnConnectStateChangedEvent e)
+        {
+            this.logger.WriteLine(OracleLogLevel.VERBOSE, "Viewer State Changed", $"{e.state}");
+        }
+        private void axCamMonitor_DblClick(object sender, _DCamMonitorEvents_DblClickEvent e)
+        {
+            this.viewerNotificationSink.MaximiseRequest();
+        }
+
+        private void axCamMonitor_OnCamListChange(object sender, _DCamMonitorEvents_OnCamListChangeEvent e)
+        {
+            if (e.cam_id == -1 && !this.cameraAdded)
+            {
+                var result = this.axCamMonitor.ShowCam((int)this.deviceInfo.ID, this.recorder.ServerName, 1);
+                this.logger.WriteLine(OracleLogLevel.VERBOSE, "Camera Added", "Camera: " + this.deviceInfo.ID + " added");
+                this.cameraAdded = true;
+            }
+        }
+
+        public bool Connect(bool wait)
+        {
+            this.axCamMonitor.SetCallBackOptions((int)this.deviceInfo.ID, 0);
+            this.axCamMonitor.Connect(this.recorder.Url, this.recorder.Username, this.recorder.ServerName, this.recorder.ServerName, 0);
+            this.logger.WriteLine(OracleLogLevel.VERBOSE, "Viewer Connect", $"[Camera:{this.deviceInfo.ID}]");
+            this.PopulatePtzCapabilities();
+            return IsConnected();
+        }
+
+        public bool IsConnected()
+        {
+            return this.axCamMonitor?.IsConnected() == 1;
+        }
+
+        public void DestroyConnection()
+        {
+            try
+            {
+                this.digitalController.Dispose();
+                if (this.axCamMonitor == null)
+                    return;
+
+                this.axCamMonitor.DblClick -= axCamMonitor_DblClick;
+                this.axCamMonitor.OnConnectStateChanged -= axCamMonitor_OnConnectStateChanged;
+                this.axCamMonitor.OnMsgReceive -= axCamMonitor_OnMsgReceive;
+                this.axCamMonitor.OnVideoFrame -= axCamMonitor_OnVideoFrame;
+                this.axCamMonitor.OnCamListChange -= axCamMonitor_OnCamListChange;
+                var disconnectResult = this.axCamMonitor.Disconnect();
+                this.logger.WriteLine(OracleLogLevel.VERBOSE, "DestroyConnection", "Camera: " + this.deviceInfo.ID);
+            }
+            catch (Exception ex)
+            {
+                this.logger.WriteLine(OracleLogLevel.ERROR, "DestroyConnection" + this.deviceInfo.ID, ex);
+            }
+        }
+
+        public void SendLiveCommand()
+        {
+            this.videoErrorControl.ClearError();
+            this.digitalController.Enable();
+
+            //no need to send any command if we get asked for live and aren't in playback mode already.
+            if (this.streamMode != StreamMode.LIVE && this.IsConnected())
+            {
+                this.logger.WriteLine(LogLevel.OUTBOUND, MethodBase.GetCurrentMethod().Name, this.deviceInfo.ID);
+                var command = this.axCamMonitor.DoReactMonitor(@"C2C_DEACTIVATE_CAMERA,0");
+                this.streamMode = StreamMode.LIVE;
+                this.playbackMode = PlaybackCommand.Live;
+            }
+        }
+
+        public void SendPlaybackCommand(AdvancedCCTVPlaybackControlRequest request)
+        {
+            if (this.axCamMonitor == null)
+                return;
+            this.videoErrorControl.ClearError();
+
+            this.logger.WriteLine(LogLevel.VERBOSE, "SendPlaybackCommand" + this.deviceInfo.ID, request.Command.ToString());
+
+            if (request.Command == PlaybackCommand.Live)
+            {
+                this.SendLiveCommand();
+                return;
+            }
+
+            if (this.streamMode != StreamMode.PLAYBACK || request.Time != DateTimeOffset.MinValue)
+            {
+                this.digitalController.Enable();
+                this.logger.WriteLine(LogLevel.OUTBOUND, MethodBase.GetCurrentMethod().Name, $"[DateTime:{request.Time}]");
+                var command = this.axCamMonitor.DoReactMonitor($@"C2C_DEACTIVATE_CAMERA,1,{this.deviceInfo.ID}");
+                this._are.Reset();
+                var chronoCommand = $"C2C_LOAD_ARCHIVE,{this.deviceInfo.ID},{request.Time.Day},{request.Time.Month},{request.Time.Year},{request.Time.Hour},{request.Time.Minute}";
+                command = this.axCamMonitor.DoReactMonitor(chronoCommand);
+                this._are.WaitOne(5000);
+                streamMode = StreamMode.PLAYBACK;
+            }
+
+            if (request.Command == PlaybackCommand.BackPlay || request.Command == PlaybackCommand.RevPlay)
+            {
+                if (this.playbackMode != request.Command && this.playbackMode != PlaybackCommand.BackPlay && this.playbackMode != PlaybackCommand.RevPlay)
+                {
+                    var stopCommand = this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},0");
+                    System.Threading.Thread.Sleep(500);
+                }
+            }
+
+            string jpegCommand = string.Empty;
+
+            switch (request.Command)
+            {
+                case PlaybackCommand.None:
+                    break;
+                case PlaybackCommand.Play:
+                    if (this.playbackMode != PlaybackCommand.StepFwd && this.playbackMode != PlaybackCommand.Play)
+                    {
+                        var result = this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},3");
+                        System.Threading.Thread.Sleep(500);
+                    }
+                    jpegCommand = @"C2C_SAVE_JPEG";
+                    break;
+                case PlaybackCommand.Pause:
+                    if (this.playbackMode != PlaybackCommand.Pause)
+                        jpegCommand = @"C2C_SAVE_JPEG";
+                    break;
+                case PlaybackCommand.RevPlay:
+                    jpegCommand = @"C2C_SAVE_JPEG";
+                    break;
+                case PlaybackCommand.FastFwd:
+                    jpegCommand = @"C2C_SAVE_JPEG";
+                    break;
+                case PlaybackCommand.FastRwd:
+                    jpegCommand = @"C2C_SAVE_JPEG";
+                    break;
+                case PlaybackCommand.BackPlay:
+                    jpegCommand = @"C2C_SAVE_JPEG";
+                    break;
+                case PlaybackCommand.StepFwd:
+                    jpegCommand = @"C2C_SAVE_JPEG";
+                    break;
+                default:
+                    throw new Exception(string.Format(@"Invalid command to SendPlaybackCommand [{0}] to camera:{1}", request.Command, this.deviceInfo.ID));
+            }
+
+            if (!string.IsNullOrWhiteSpace(jpegCommand))
+            {
+                var result = this.axCamMonitor.DoReactMonitor($@"{jpegCommand},{this.deviceInfo.ID}");
+            }
+        }
+
+        public void GotoPlaybackTime(DateTime time, bool startPlayback)
+        {
+            var request = new AdvancedCCTVPlaybackControlRequest();
+            request.Command = startPlayback ? PlaybackCommand.Play : PlaybackCommand.None;
+            request.Time = time;
+            SendPlaybackCommand(request);
+        }
+
+        public void SendPlaybackCommand(PlaybackCommand command)
+        {
+            var request = new AdvancedCCTVPlaybackControlRequest();
+            request.Command = command;
+            SendPlaybackCommand(request);
+        }
+
+        public PlaybackCommand GetPlaybackMode()
+        {
+            return PlaybackCommand.None;
+        }
+
+        public void SendPTZCommand(AdvancedCCTVPtzControlRequest request)
+        {
+            if (!this.IsConnected())
+                return;
+
+            this.logger.WriteLine(LogLevel.OUTBOUND, MethodBase.GetCurrentMethod().Name, $"[Command:{request}]");
+            if (this.streamMode == StreamMode.PLAYBACK || !this.deviceCapabilities.SupportsDigitalPtz)
+            {
+                if (this.digitalController.CanHandle(request.Command))
+                {
+                    this.digitalController.HandlePtzRequest(request.Command, request.ArgumentBool ? 1 : 0);
+                    return;
+                }
+            }
+
+            PtzControlHelper.HandlePtzRequest(this.logger, request, this.axCamMonitor, this.cameraSpecifics);
+        }
+
+        public void SendPtzCommand(PtzCommand command, int argument)
+        {
+            SendPTZCommand(PtzConverter.ToPtzRequest(this.deviceInfo.ID, command, argument != 0));
+        }
+
+        public void GotoPtzPreset(int preset)
+        {
+            SendPTZCommand(PtzConverter.GotoPtzPreset(this.deviceInfo.ID, preset.ToString()));
+        }
+
+        private void PopulatePtzCapabilities()
+        {
+            var capobj = new DeviceCapabilities();
+            capobj.PtzPresets = new List<PtzPresetDetails>();
+            capobj.PtzToursPreset = new List<PtzPresetDetails>();
+            capobj.CctvSupportedPlaybackCommands = PlaybackCommand.FastRwd | PlaybackCommand.Pause | PlaybackCommand.Play | PlaybackCommand.Live | PlaybackCommand.FastFwd | PlaybackCommand.RevPlay | PlaybackCommand.StepFwd | PlaybackCommand.BackPlay;
+            capobj.PtzAbsoluteSupportedRanges = new List<double>() { -0.5, 0, 1, 4 };
+            capobj.SupportsPlaybackDescription = true;
+
+            if (capobj.SupportsDigitalPtz)
+            {
+                capobj.PtzSupportedCommands = PtzCommand.ZoomInDigital | PtzCommand.ZoomOutDigital | PtzCommand.PanUpDigital | PtzCommand.PanDownDigital | PtzCommand.PanLeftDigital | PtzCommand.PanRightDigital;
+            }
+            this.deviceCapabilities = capobj;
+        }
+
+        public DeviceCapabilities GetDeviceCapabilities(DeviceInfo deviceInfo)
+        {
+            return this.deviceCapabilities;
+        }
+    }
+}
