@@ -1,5 +1,4 @@
 using AxxonIntellectSupport;
-using IidkClient;
 using IXLAVO.Integration.Util;
 using IXLAVO.Integriti.Integration.Interface;
 using IXLAVO.Integriti.Integration.Interface.InterfaceTypes;
@@ -66,16 +65,17 @@ namespace AxxonIntellectPlugin
         /// <returns>The device connection details</returns>
         private static AxxonIntellectConnectionDetails CreateConnectionDetails(DeviceInfo deviceInfo)
         {
-            var loginDetails = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(deviceInfo.ConnectionDetails);
+            var loginDetails = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(deviceInfo.Data);
 
             var connectionDetails = new AxxonIntellectConnectionDetails();
             connectionDetails.LoginDetails = loginDetails;
             connectionDetails.DeviceId = deviceInfo.Id;
             connectionDetails.DeviceInfo = deviceInfo;
-            connectionDetails.Logger = new LoggingOracle(Integration.Logger, Integration.Instance, loginDetails.LoggingLevel);
+            connectionDetails.Logger = new LoggingOracle(AxxonIntellectPluginDescription.IntegrationName, LogPrefix.getLogPrefix(AxxonIntellectPluginDescription.IntegrationName), loginDetails.LoggingLevel);
 
-            connectionDetails.ActionsToMonitor = Misc.ConvertCommaSeparatedStringToEnumList<AxxonIntellectActionType>(loginDetails.ActionsToMonitor);
-            connectionDetails.ObjectTypesToMonitor = Misc.ConvertCommaSeparatedStringToEnumList<AxxonIntellectObjectType>(loginDetails.ObjectTypesToMonitor);
+            connectionDetails.ActionsToMonitor = Misc.ConvertCommaSeparatedStringToEnumList<AxxonIntellectActionType>(loginDetails.ActionTypes);
+            connectionDetails.FilterActionsToMonitor = true;
+            connectionDetails.ObjectTypesToMonitor = Misc.ConvertCommaSeparatedStringToEnumList<AxxonIntellectObjectType>(loginDetails.ObjectTypes);
             connectionDetails.WaitForConnectionAutoResetEvent = new AutoResetEvent(false);
             return connectionDetails;
         }
@@ -88,7 +88,6 @@ namespace AxxonIntellectPlugin
                 connection.Logger.LogConnecting(connection.DeviceInfo);
                 connection.IsStopping = false;
                 CreateClient(connection);
-                AttachClientEvents(connection);
                 PopulateCameraMap(connection);
                 connection.WaitForConnectionAutoResetEvent.WaitOne(TimeSpan.FromSeconds(20));
                 if (!connection.Client.IsConnected)
@@ -104,7 +103,8 @@ namespace AxxonIntellectPlugin
 
         private static void CreateClient(AxxonIntellectConnectionDetails connection)
         {
-            connection.Client = new IidkClient.IidkClient(connection.LoginDetails.Address, connection.LoginDetails.User, 1030, ResponceType.ResponceTypeJson, connection.LoginDetails.Password);
+            connection.Client = new IidkClient(connection.LoginDetails.Address, connection.LoginDetails.User, 1030, IidkClient.ResponceType.ResponceTypeJson, connection.LoginDetails.Password);
+            AttachClientEvents(connection);
             connection.Client.Connect();
             connection.Logger.LogClientCreated(connection.DeviceInfo);
         }
@@ -113,18 +113,18 @@ namespace AxxonIntellectPlugin
         {
             foreach (var camDevice in connection.DeviceInfo.GetChildDevices())
             {
-                var camera = IntegrationSerializeHelper.DeserializeItem<AxxonIntellectCamera>(camDevice.ConnectionDetails);
-                if (camera == null || camera.Id == null)
+                var camera = IntegrationSerializeHelper.DeserializeItem<AxxonIntellectCamera>(camDevice.Data);
+                if (camera == null || camera.VITLPRId == null)
                     continue;
 
-                connection.IntellectObjectToCameraIdMap[(AxxonIntellectObjectType.VITLPR, camera.Id.Value)] = camera.CameraId;
+                connection.IntellectObjectToCameraIdMap[(AxxonIntellectObjectType.VITLPR, camera.VITLPRId.Value)] = camera.int_obj_id;
             }
         }
 
         private static void AttachClientEvents(AxxonIntellectConnectionDetails connection)
         {
             connection.Client.Connected += (sender, e) => Client_Connected(connection);
-            connection.Client.ConnectionClosed += (sender, e) => Client_ConnectionClosed(connection);
+            connection.Client.Disconnected += (sender, e) => Client_ConnectionClosed(connection);
             connection.Client.MessageReceived += (sender, e) => ClientOnMessageReceived(connection, e);
             connection.Logger.LogClientEventsAttached(connection.DeviceInfo);
         }
@@ -137,7 +137,7 @@ namespace AxxonIntellectPlugin
         {
             foreach (var childDevice in connection.DeviceInfo.GetChildDevices())
             {
-                connection.ChildDevices[childDevice.ExternalId] = childDevice;
+                connection.ChildDevices[childDevice.ID] = childDevice;
             }
 
             connection.Client.SendCommandAsJSON("GET_CONFIG");
@@ -182,12 +182,12 @@ namespace AxxonIntellectPlugin
         private static void DetachClientEvents(AxxonIntellectConnectionDetails connection)
         {
             connection.Client.Connected -= (sender, e) => Client_Connected(connection);
-            connection.Client.ConnectionClosed -= (sender, e) => Client_ConnectionClosed(connection);
+            connection.Client.Disconnected -= (sender, e) => Client_ConnectionClosed(connection);
             connection.Client.MessageReceived -= (sender, e) => ClientOnMessageReceived(connection, e);
             connection.Logger.LogClientEventsDetached(connection.DeviceInfo);
         }
 
-        private static void ClientOnMessageReceived(AxxonIntellectConnectionDetails connection, MessageEventArgs e)
+        private static void ClientOnMessageReceived(AxxonIntellectConnectionDetails connection, IidkClient.MessageEventArgs e)
         {
             try
             {
@@ -282,18 +282,18 @@ namespace AxxonIntellectPlugin
                 return;
 
             // Object states happen when we connected to each Axxon device.
-            if (axxonMessage.ActionName == AxxonIntellectActionType.OBJECT_STATE)
+            if (axxonMessage.ActionType == AxxonIntellectActionType.OBJECT_STATE)
             {
                 ProcessObjectStateSetupMessage(connection, axxonMessage);
             }
 
-            if (axxonMessage.ActionName == AxxonIntellectActionType.OBJECT_CONFIG)
+            if (axxonMessage.ActionType == AxxonIntellectActionType.OBJECT_CONFIG)
             {
                 ProcessDeviceIdMap(connection, axxonMessage);
             }
 
             // LPR saved form Axxon.
-            if (axxonMessage.ActionName == AxxonIntellectActionType.NUMBER_DETECTED || axxonMessage.ActionName == AxxonIntellectActionType.LPR_DETECTED)
+            if (axxonMessage.ActionType == AxxonIntellectActionType.NUMBER_DETECTED || axxonMessage.ActionType == AxxonIntellectActionType.LPR_DETECTED)
             {
                 var lprDetected = LprDetected(connection, axxonMessage);
                 if (lprDetected)
@@ -305,7 +305,7 @@ namespace AxxonIntellectPlugin
 
             var deviceInfo = GetDeviceInfo(connection, axxonMessage);
 
-            connection.Logger.ProcessEvent(deviceInfo, connection.DeviceInfo, GetAxxonMessageMessage(connection, axxonMessage), GetAxxonMessageEvent(connection, axxonMessage, deviceInfo), axxonMessage.ActionName.GetDescription(), DateTimeOffset.Now);
+            connection.Logger.ProcessEvent(deviceInfo, connection.DeviceInfo, GetAxxonMessageMessage(connection, axxonMessage), GetAxxonMessageEvent(connection, axxonMessage, deviceInfo), axxonMessage.ActionType.EnumListDisplayValue(), DateTimeOffset.Now);
 
             ProcessRecording(connection, axxonMessage);
         }
@@ -313,13 +313,13 @@ namespace AxxonIntellectPlugin
         private static void ProcessDeviceIdMap(AxxonIntellectConnectionDetails connection, AxxonIntellectMessage axxonMessage)
         {
             var objectConfigParams = axxonMessage.Params.ToObject<AxxonIntellectObjectConfigMessageParams>();
-            if (objectConfigParams == null || objectConfigParams.Type == default || objectConfigParams.DeviceId <= 0)
+            if (objectConfigParams == null || objectConfigParams.ObjectType == default || objectConfigParams.cam_num <= 0)
             {
-                connection.Logger.Log(LogLevel.DEBUG, string.Format("Object Config missing values {0} ({1}) ID: {2}", objectConfigParams?.ContainerName ?? "UNDEFINED", objectConfigParams != null ? objectConfigParams.Id : -1, objectConfigParams != null ? objectConfigParams.DeviceId : -1));
+                connection.Logger.Log(LogLevel.DEBUG, string.Format("Object Config missing values {0} ({1}) ID: {2}", objectConfigParams?.objname ?? "UNDEFINED", objectConfigParams != null ? objectConfigParams.objid : -1, objectConfigParams != null ? objectConfigParams.cam_num : -1));
                 return;
             }
-            connection.Logger.Log(LogLevel.DEBUG, string.Format("Object Config received.  {0} ({1}) ID: {2}", objectConfigParams.Type.GetDisplayName(), objectConfigParams.Id, objectConfigParams.DeviceId));
-            connection.IntellectObjectToCameraIdMap[(objectConfigParams.Type, objectConfigParams.Id)] = objectConfigParams.DeviceId;
+            connection.Logger.Log(LogLevel.DEBUG, string.Format("Object Config received.  {0} ({1}) ID: {2}", objectConfigParams.ObjectType.EnumListDisplayValue(), objectConfigParams.objid, objectConfigParams.cam_num));
+            connection.IntellectObjectToCameraIdMap[(objectConfigParams.ObjectType, objectConfigParams.objid)] = objectConfigParams.cam_num;
         }
 
         /// <summary>
@@ -336,7 +336,7 @@ namespace AxxonIntellectPlugin
                 return false;
             }
 
-            switch (lprMessage.ActionName)
+            switch (lprMessage.ActionType)
             {
                 case AxxonIntellectActionType.NUMBER_DETECTED:
                     var numberDetected = lprMessage.Params.ToObject<AxxonIntellectNumberDetectedMessageParams>();
@@ -346,39 +346,39 @@ namespace AxxonIntellectPlugin
                         return false;
                     }
 
-                    if (connection.LoginDetails.SaveLprSnapshots && numberDetected.Snapshot?.Any() == true)
+                    if (connection.LoginDetails.AutoSaveLPRSnapshotsToEvidence && numberDetected.plate_img?.Any() == true)
                     {
                         var snapshot = new EventSnapshot();
                         snapshot.AddDescriptor("Axxon Intellect License Plate Detected");
-                        snapshot.AddBytes(numberDetected.Snapshot);
+                        snapshot.AddBytes(numberDetected.plate_img);
                     }
 
-                    var detectedTime = DateTimeOffset.FromUnixTimeMilliseconds(numberDetected.Time / 1000);
+                    var detectedTime = DateTimeOffset.FromUnixTimeMilliseconds(numberDetected.timestamp / 1000);
                     if (detectedTime == DateTimeOffset.MinValue)
                         detectedTime = DateTimeOffset.Now;
 
                     detectionDetails = new LicensePlateDetectedDetails();
                     detectionDetails.DeviceInfo = deviceInfo;
-                    detectionDetails.Confidence = numberDetected.Confidence;
+                    detectionDetails.Confidence = numberDetected.validity;
                     detectionDetails.Timestamp = detectedTime;
-                    detectionDetails.VehicleDescription = numberDetected.LicenseText;
+                    detectionDetails.VehicleDescription = numberDetected.plate;
                     detectionDetails.LPRImage = null;
                     break;
                 case AxxonIntellectActionType.LPR_DETECTED:
-                    var lprDetectedMessageJson = JsonConvert.DeserializeObject<AxxonIntellectLPRDetectedMessageJson>(lprMessage.Params.ToObject<AxxonIntellectLPRDetectedMessageParams>().Details) as AxxonIntellectLPRDetectedMessageJson;
-                    if (lprDetectedMessageJson?.Hypotheses == null || !lprDetectedMessageJson.Hypotheses.Any())
+                    var lprDetectedMessageJson = JsonConvert.DeserializeObject<AxxonIntellectLPRDetectedMessageJson>(lprMessage.Params.ToObject<AxxonIntellectLPRDetectedMessageParams>().json) as AxxonIntellectLPRDetectedMessageJson;
+                    if (lprDetectedMessageJson?.hypotheses == null || !lprDetectedMessageJson.hypotheses.Any())
                     {
                         connection.Logger.Log(LogLevel.WARN, "Unable to parse LPR detected.");
                         return false;
                     }
-                    var hypotheses = lprDetectedMessageJson.Hypotheses.OrderByDescending(x => x.Confidence).FirstOrDefault();
-                    var lprTime = DateTimeOffset.ParseExact(hypotheses.Time, "yyyy-MM-ddTHH:mm:ss.fffzzz", System.Globalization.CultureInfo.InvariantCulture);
+                    var hypotheses = lprDetectedMessageJson.hypotheses.OrderByDescending(x => x.oCRQuality).FirstOrDefault();
+                    var lprTime = DateTimeOffset.ParseExact(hypotheses.timeBest, "yyyy-MM-ddTHH:mm:ss.fffzzz", System.Globalization.CultureInfo.InvariantCulture);
 
                     detectionDetails = new LicensePlateDetectedDetails();
                     detectionDetails.DeviceInfo = deviceInfo;
-                    detectionDetails.Confidence = hypotheses.Confidence;
+                    detectionDetails.Confidence = hypotheses.oCRQuality;
                     detectionDetails.Timestamp = lprTime;
-                    detectionDetails.VehicleDescription = hypotheses.Vehicle;
+                    detectionDetails.VehicleDescription = hypotheses.plateFull;
                     detectionDetails.LPRImage = null;
                     break;
             }
@@ -390,7 +390,7 @@ namespace AxxonIntellectPlugin
             }
 
             // Add to LPR History Tab
-            Integration.PostLicensePlateList(connection.Logger, detectionDetails);
+            AxxonIntellectPluginDescription.LicensePlateRecognised(connection.Logger, detectionDetails);
             return true;
         }
 
@@ -399,18 +399,18 @@ namespace AxxonIntellectPlugin
             // Massage the data until we know the destination
             var deviceId = 0;
 
-            if (IsAxxonIntellectObjectTypeCamera(axxonMessage.Type) && axxonMessage.Id != 0)
+            if (IsAxxonIntellectObjectTypeCamera(axxonMessage.ObjectType) && axxonMessage.IdInt != 0)
             {
                 // Detectors goes through the CAM hierarchy
-                deviceId = axxonMessage.Id;
-                connection.Logger.Log(LogLevel.DEBUG, string.Format("GetDeviceInfo() for {0}: '{1}' (deviceId={2})", axxonMessage.ObjectType, axxonMessage.ObjectId, deviceId));
+                deviceId = axxonMessage.IdInt;
+                connection.Logger.Log(LogLevel.DEBUG, string.Format("GetDeviceInfo() for {0}: '{1}' (deviceId={2})", axxonMessage.ObjectType, axxonMessage.Id, deviceId));
             }
             else
             {
-                if (connection.IntellectObjectToCameraIdMap.TryGetValue((axxonMessage.Type, axxonMessage.Id), out var id))
+                if (connection.IntellectObjectToCameraIdMap.TryGetValue((axxonMessage.ObjectType, axxonMessage.IdInt), out var id))
                 {
                     deviceId = id;
-                    connection.Logger.Log(LogLevel.DEBUG, string.Format("GetDeviceInfo() for {0}: '{1}' (deviceId={2})", axxonMessage.ObjectType, axxonMessage.ObjectId, deviceId));
+                    connection.Logger.Log(LogLevel.DEBUG, string.Format("GetDeviceInfo() for {0}: '{1}' (deviceId={2})", axxonMessage.ObjectType, axxonMessage.Id, deviceId));
                 }
                 else
                 {
@@ -418,14 +418,14 @@ namespace AxxonIntellectPlugin
                     if (paramsDeviceId != 0)
                     {
                         deviceId = paramsDeviceId;
-                        connection.Logger.Log(LogLevel.DEBUG, string.Format("GetDeviceInfo() for {0}: '{1}' (deviceId={2})", axxonMessage.ObjectType, axxonMessage.ObjectId, deviceId));
+                        connection.Logger.Log(LogLevel.DEBUG, string.Format("GetDeviceInfo() for {0}: '{1}' (deviceId={2})", axxonMessage.ObjectType, axxonMessage.Id, deviceId));
                     }
                     else
                     {
                         // Couldn't find parent.
-                        connection.Logger.Log(LogLevel.DEBUG, "GetDeviceInfo() for " + axxonMessage.ObjectType + " " + axxonMessage.ObjectId);
+                        connection.Logger.Log(LogLevel.DEBUG, "GetDeviceInfo() for " + axxonMessage.ObjectType + " " + axxonMessage.Id);
 
-                        if (axxonMessage.Type == AxxonIntellectObjectType.VITLPR)
+                        if (axxonMessage.ObjectType == AxxonIntellectObjectType.VITLPR)
                         {
                             connection.Logger.Log(LogLevel.DEBUG, string.Format("GetDeviceInfo() for {0}: '{1}'. Available LPR devices are: {2}.", axxonMessage.Type, axxonMessage.Id, string.Join(" ,", connection.IntellectObjectToCameraIdMap.Select(item => string.Format("{0}:{1}:{2}", item.Key.Item1, item.Key.Item2, item.Value)))));
                         }
@@ -435,65 +435,65 @@ namespace AxxonIntellectPlugin
 
             if (connection.ChildDevices.TryGetValue(deviceId, out var deviceInfo))
             {
-                connection.Logger.Log(LogLevel.DEBUG, string.Format("GetDeviceInfo() for {0}: '{1}' ({2},deviceId={3})", axxonMessage.ObjectType, axxonMessage.ObjectId, deviceInfo.Name, deviceId));
+                connection.Logger.Log(LogLevel.DEBUG, string.Format("GetDeviceInfo() for {0}: '{1}' ({2},deviceId={3})", axxonMessage.ObjectType, axxonMessage.Id, deviceInfo.Name, deviceId));
                 return deviceInfo;
             }
             else
             {
-                connection.Logger.Log(LogLevel.DEBUG, string.Format("GetDeviceInfo() for {0}: '{1}' FAILED to find in children (deviceId={2})", axxonMessage.ObjectType, axxonMessage.ObjectId, deviceId));
+                connection.Logger.Log(LogLevel.DEBUG, string.Format("GetDeviceInfo() for {0}: '{1}' FAILED to find in children (deviceId={2})", axxonMessage.ObjectType, axxonMessage.Id, deviceId));
                 return null;
             }
         }
 
         private static string GetAxxonMessageMessage(AxxonIntellectConnectionDetails connection, AxxonIntellectMessage axxonMessage)
         {
-            switch (axxonMessage.ActionName)
+            switch (axxonMessage.ActionType)
             {
-                case AxxonIntellectActionType.RECORD_START:
-                case AxxonIntellectActionType.RECORD_STOP:
+                case AxxonIntellectActionType.REC:
+                case AxxonIntellectActionType.REC_STOP:
                     var recordMessage = axxonMessage.Params.ToObject<AxxonIntellectRecordMessageParams>();
-                    var requestType = recordMessage.Failed == 0 ? Localization.GetText("Successful") : Localization.GetText("Failed");
-                    return requestType + " " + axxonMessage.Description;
+                    var requestType = recordMessage.failed == 0 ? Localization.GetText("Successful") : Localization.GetText("Failed");
+                    return requestType + " " + axxonMessage.UserReadableActionType;
             }
-            return axxonMessage.Description;
+            return axxonMessage.UserReadableActionType;
         }
 
         private static string GetAxxonMessageEvent(AxxonIntellectConnectionDetails connection, AxxonIntellectMessage axxonMessage, DeviceInfo deviceInfo)
         {
-            switch (axxonMessage.ActionName)
+            switch (axxonMessage.ActionType)
             {
                 case AxxonIntellectActionType.ADD_EVENT:
                     var addEventMessage = axxonMessage.Params.ToObject<AxxonIntellectAddEventMessageParams>();
-                    return Localization.Format("{0} {1} {2}", axxonMessage.ObjectType, axxonMessage.ObjectId, addEventMessage.Type);
+                    return Localization.Format("{0} {1} {2}", axxonMessage.ObjectType, axxonMessage.Id, addEventMessage.action);
                 case AxxonIntellectActionType.NUMBER_DETECTED:
                 case AxxonIntellectActionType.CAR_DETECTED:
                 case AxxonIntellectActionType.CAR_LOST:
                     var numberDetectedMessage = axxonMessage.Params.ToObject<AxxonIntellectNumberDetectedMessageParams>();
-                    var license = Localization.Format("{0} {1} {2}", numberDetectedMessage.LicenseText, axxonMessage.ObjectType, axxonMessage.ObjectId);
+                    var license = Localization.Format("{0} {1} {2}", numberDetectedMessage.plate, axxonMessage.ObjectType, axxonMessage.Id);
                     if (deviceInfo == null)
                         license += Localization.GetText(" not found");
 
                     return license;
             }
 
-            return Localization.Format("{0} {1}", axxonMessage.ObjectType, axxonMessage.ObjectId);
+            return Localization.Format("{0} {1}", axxonMessage.ObjectType, axxonMessage.Id);
         }
 
         private static void ProcessObjectStateSetupMessage(AxxonIntellectConnectionDetails connection, AxxonIntellectMessage objectStateMessage)
         {
             var objectStateMessageParams = objectStateMessage.Params.ToObject<AxxonIntellectObjectStateMessageParams>();
-            if (objectStateMessageParams == null || IsAxxonIntellectObjectTypeCamera(objectStateMessageParams.ObjectState) == false || !connection.ChildDevices.TryGetValue(objectStateMessageParams.ObjectId, out var deviceInfo))
+            if (objectStateMessageParams == null || IsAxxonIntellectObjectTypeCamera(objectStateMessageParams.ObjectType) == false || !connection.ChildDevices.TryGetValue(objectStateMessageParams.objid, out var deviceInfo))
                 return;
 
-            connection.Logger.UpdateDeviceConnectionState(deviceInfo, connection.DeviceInfo, objectStateMessageParams.Details.Contains("IsConnected=true") ? DeviceState.Connected : DeviceState.Disconnected, objectStateMessageParams.Details);
+            connection.Logger.UpdateDeviceConnectionState(deviceInfo, connection.DeviceInfo, objectStateMessageParams.state.Contains("IsConnected=true") ? DeviceState.Connected : DeviceState.Disconnected, objectStateMessageParams.state);
         }
 
         private static void ProcessRecording(AxxonIntellectConnectionDetails connection, AxxonIntellectMessage axxonMessage)
         {
-            if (axxonMessage.Type != AxxonIntellectObjectType.CAM)
+            if (axxonMessage.ObjectType != AxxonIntellectObjectType.CAM)
                 return;
 
-            switch (axxonMessage.ActionName)
+            switch (axxonMessage.ActionType)
             {
                 case AxxonIntellectActionType.ARM:
                 case AxxonIntellectActionType.DISARM:
@@ -504,19 +504,19 @@ namespace AxxonIntellectPlugin
                 case AxxonIntellectActionType.ALARM_END:
                 case AxxonIntellectActionType.MD_START:
                 case AxxonIntellectActionType.MD_STOP:
-                    connection.Client.SendCommandAsJSON(string.Format("Axxon Intellect Request {0}", axxonMessage.ObjectId));
+                    connection.Client.SendCommandAsJSON(string.Format("Axxon Intellect Request {0}", axxonMessage.Id));
                     break;
             }
         }
 
         private static bool IsReplyToCommand(AxxonIntellectConnectionDetails connection, AxxonIntellectMessage axxonMessage)
         {
-            if (axxonMessage.ActionName == AxxonIntellectActionType.SETUP || axxonMessage.ActionName == AxxonIntellectActionType.CONNECTED || axxonMessage.ActionName == AxxonIntellectActionType.DISCONNECTED || axxonMessage.ActionName == AxxonIntellectActionType.GET_STATE
-                || axxonMessage.ActionName == AxxonIntellectActionType.BEGIN_STATE || axxonMessage.ActionName == AxxonIntellectActionType.OBJECT_STATE || axxonMessage.ActionName == AxxonIntellectActionType.END_STATE
-                || axxonMessage.ActionName == AxxonIntellectActionType.GET_CONFIG || axxonMessage.ActionName == AxxonIntellectActionType.OBJECT_CONFIG || axxonMessage.ActionName == AxxonIntellectActionType.END_CONFIG
-                || axxonMessage.ActionName == AxxonIntellectActionType.PING || axxonMessage.Action.Equals("REQ_STATE", StringComparison.InvariantCultureIgnoreCase)
-                || (connection.FilterActionsToMonitor && !connection.ActionsToMonitor.Contains(axxonMessage.ActionName))
-                || !connection.ObjectTypesToMonitor.Contains(axxonMessage.Type))
+            if (axxonMessage.ActionType == AxxonIntellectActionType.SETUP || axxonMessage.ActionType == AxxonIntellectActionType.CONNECTED || axxonMessage.ActionType == AxxonIntellectActionType.DISCONNECTED || axxonMessage.ActionType == AxxonIntellectActionType.GET_STATE
+                || axxonMessage.ActionType == AxxonIntellectActionType.BEGIN_STATE || axxonMessage.ActionType == AxxonIntellectActionType.OBJECT_STATE || axxonMessage.ActionType == AxxonIntellectActionType.END_STATE
+                || axxonMessage.ActionType == AxxonIntellectActionType.GET_CONFIG || axxonMessage.ActionType == AxxonIntellectActionType.OBJECT_CONFIG || axxonMessage.ActionType == AxxonIntellectActionType.END_CONFIG
+                || axxonMessage.ActionType == AxxonIntellectActionType.PING || axxonMessage.Action.Equals("REQ_STATE", StringComparison.InvariantCultureIgnoreCase)
+                || (connection.FilterActionsToMonitor && !connection.ActionsToMonitor.Contains(axxonMessage.ActionType))
+                || !connection.ObjectTypesToMonitor.Contains(axxonMessage.ObjectType))
             {
                 return true;
             }
@@ -537,7 +537,7 @@ namespace AxxonIntellectPlugin
             /// <summary>
             /// The Axxon Intellect Client, which is used to communicate with the CCTV System
             /// </summary>
-            public IidkClient.IidkClient Client { get; set; }
+            public IidkClient Client { get; set; }
             /// <summary>
             /// The Axxon Intellect commands that will be allowed by the monitor.
             /// </summary>

@@ -239,7 +239,7 @@ namespace AxxonIntellectPlugin
         /// <returns></returns>
         public List<DeviceInfo> RefreshChildDevices(DeviceInfo parentInfo)
         {
-            return AxxonIntellectClientInterop.RefreshChildDevices(parentInfo);
+            return AxxonIntellectRefreshChildDevices.RefreshChildDevices(parentInfo);
         }
 
         /// <summary>
@@ -254,8 +254,7 @@ namespace AxxonIntellectPlugin
                 return;
 
             LogUtil.Write(LogPrefix.getLogPrefix(PluginName), PluginName, false);
-            AxxonIntellectClientInterop.StartPersistentSession(LogPrefix.getLogPrefix(PluginName), device);
-            AxxonIntellectClientInterop.StartTelemetryConnection(device);
+            AxxonIntellectPersistedConnection.BeginPersistedConnection(device);
         }
 
         /// <summary>
@@ -264,7 +263,7 @@ namespace AxxonIntellectPlugin
         /// <param name="deviceId">Device Guid being stopped</param>
         public void StopPersistedConnection(Guid deviceId)
         {
-            AxxonIntellectClientInterop.StopPersistentSession(deviceId);
+            AxxonIntellectPersistedConnection.StopPersistedConnection(deviceId);
         }
 
         #endregion
@@ -316,7 +315,7 @@ namespace AxxonIntellectPlugin
         /// <returns>True if the command was processed.</returns>
         public bool InvokeCommand(DeviceInfo deviceInfo, long commandId, string serializedCommandData)
         {
-            return GenericCommand.ExecuteCommand(deviceInfo, (AxxonIntellectCommandType)commandId, IntegrationSerializeHelper.DeserializeItem<BaseCommand>(serializedCommandData));
+            return AxxonIntellectCommandInvoker.InvokeCommand(deviceInfo, (AxxonIntellectCommandType)commandId, IntegrationSerializeHelper.DeserializeItem<BaseCommand>(serializedCommandData));
         }
         #endregion Commands
 
@@ -339,36 +338,36 @@ namespace AxxonIntellectPlugin
 
             if (camera == null)
             {
-                throw new Exception(string.Format(AxxonIntellectLocals.PTZ_Control_NO_CONFIG, request.CameraDeviceID, request.CameraDeviceID.DeviceName));
+                throw new Exception(string.Format(AxxonIntellectLocals.PTZ_Control_NO_CONFIG, request.CameraDeviceID, request.CameraDeviceID.Name));
             }
 
-            var recorderToUse = PluginJsonSerialiser.GetData(request.CameraDeviceID.ParentDeviceInfo);
+            var recorderToUse = PluginJsonSerialiser.GetData(request.CameraDeviceID.Parent);
 
             var recorder = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(recorderToUse);
 
             // Build a logging class for the following process.
-            var logger = new LoggingOracle(IntegrationName, LogPrefix.getLogPrefix(PluginName), recorder.LoggingEnabled);
+            var logger = new LoggingOracle(IntegrationName, LogPrefix.getLogPrefix(PluginName), recorder.LoggingLevel);
 
             AutoResetEvent authCallback = new AutoResetEvent(false);
 
             EventHandler readyHandler = (sender, e) => OnIidkReadyEvent(sender, e, authCallback);
 
-            using (var iidkClient = new IidkClient(recorder.ServerHostNameIPAddress, recorder.ServerPort,
+            using (var iidkClient = new IidkClient(recorder.Address, recorder.User,
                                        1030, IidkClient.ResponceType.ResponceTypeJson,
-                                       recorder.ClientIdentifier))
+                                       recorder.Password))
             {
-                iidkClient.OnReadyStateChanged += readyHandler;
-                iidkClient.Initiate();
+                iidkClient.Connected += readyHandler;
+                iidkClient.Connect();
 
                 bool success = authCallback.WaitOne(TimeSpan.FromSeconds(10)); // Wait for the IidkClient to callback OnIidkReadyEvent
-                if (!iidkClient.iidkAuthenticated)
+                if (!iidkClient.IsConnected)
                 {
                     throw new Exception(string.Format(AxxonIntellectLocals.PTZ_Control_NO_AUTH_IID, request.CameraDeviceID,
-                        request.CameraDeviceID.DeviceName));
+                        request.CameraDeviceID.Name));
                 }
-                AxxonIntellectClientInterop.executePTZcommand(logger, request, iidkClient, camera);
-                iidkClient.OnReadyStateChanged -= readyHandler;
-                iidkClient.Terminate();
+                AxxonIntellectPTZController.SendPTZCommand(logger, request, iidkClient, camera);
+                iidkClient.Connected -= readyHandler;
+                iidkClient.Disconnect();
             }
         }
 
@@ -418,7 +417,7 @@ namespace AxxonIntellectPlugin
             if (connectionDetails == null)
                 return null;
 
-            foreach (var actionType in Misc.ConvertCommaSeparatedStringToEnumList<AxxonIntellectActionType>(connectionDetails.EnabledTransitions))
+            foreach (var actionType in Misc.ConvertCommaSeparatedStringToEnumList<AxxonIntellectActionType>(connectionDetails.ActionTypes))
             {
                 transitions.AddRange(PluginGenericEditorUtil.GetTransitionsForActionType(actionType,
                     Transitions.DetectedTransition));

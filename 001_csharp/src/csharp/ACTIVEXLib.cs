@@ -82,6 +82,16 @@ namespace ACTIVEXLib
         void OnUserTimeEnter(int cam_id, DateTime date);
     }
 
+    [ComImport, Guid("330FF951-5ACE-4D72-A6BC-ED847790E793"), CoClass(typeof(CamMonitorClass))]
+    public interface CamMonitor : _DCamMonitor, _DCamMonitorEvents_Event
+    {
+    }
+
+    [ComVisible(false), TypeLibType(TypeLibTypeFlags.FHidden)]
+    public interface _DCamMonitorEvents_Event
+    {
+    }
+
     [ComImport, Guid("3A41B075-E368-4F94-9E59-5F26DC102BF4"), ClassInterface(ClassInterfaceType.None), TypeLibType(TypeLibTypeFlags.FCanCreate | TypeLibTypeFlags.FLicensed), ComSourceInterfaces("ACTIVEXLib._DCamMonitorEvents\0\0")]
     public class CamMonitorClass : _DCamMonitor, CamMonitor, _DCamMonitorEvents_Event
     {

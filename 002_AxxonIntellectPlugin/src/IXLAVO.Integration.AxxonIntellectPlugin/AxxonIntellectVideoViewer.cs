@@ -34,9 +34,9 @@ namespace AxxonIntellectPlugin
             this.deviceInfo = deviceInfo;
             this.videoErrorControl = new VideoErrorControl();
 
-            this.recorder = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(JsonConvert.SerializeObject(deviceInfo.DeviceData));
-            this.logger = new LoggingOracle(deviceInfo.ID, deviceInfo.IntegrationId, JsonConvert.SerializeObject(this.recorder));
-            this.cameraSpecifics = IntegrationSerializeHelper.DeserializeItem<AxxonIntellectCamera>(JsonConvert.SerializeObject(deviceInfo)) ?? new AxxonIntellectCamera();
+            this.recorder = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(deviceInfo.Parent.Data);
+            this.logger = new LoggingOracle(AxxonIntellectPluginDescription.IntegrationName, LogPrefix.getLogPrefix(AxxonIntellectPluginDescription.IntegrationName), this.recorder.LoggingLevel);
+            this.cameraSpecifics = IntegrationSerializeHelper.DeserializeItem<AxxonIntellectCamera>(deviceInfo.Data) ?? new AxxonIntellectCamera();
         }
 
         private void Error(string message)
@@ -47,7 +47,7 @@ namespace AxxonIntellectPlugin
 
         public bool InitialiseUI(Control parentPanel, IViewerNotification notifier)
         {
-            logger.WriteLine(OracleLogLevel.VERBOSE, MethodBase.GetCurrentMethod().Name, 20);
+            logger.WriteLine(LogLevel.VERBOSE, MethodBase.GetCurrentMethod().Name, 20);
             this.viewerNotificationSink = notifier;
 
             this.axCamMonitor = new AxCamMonitor();
@@ -60,10 +60,10 @@ namespace AxxonIntellectPlugin
             this.logger.WriteLine(LogLevel.OUTBOUND, "AddingCam", $"Camera: {this.deviceInfo.ID}");
 
             this.axCamMonitor.OverlayMode = (int)this.recorder.OverlayMode;
-            this.axCamMonitor.CamButtonsOptions = CamButtonOptionsParser(this.recorder.CamButtonsOptions);
-            this.axCamMonitor.CamMenuOptions = CamButtonOptionsParser(this.recorder.CamMenuOptions);
-            this.axCamMonitor.CamMenuProcessingOptions = CamButtonOptionsParser(this.recorder.CamMenuProcessingOptions);
-            this.axCamMonitor.MainPanelOptions = this.recorder.DisplayCameraName ? 1 : 0;
+            this.axCamMonitor.CamButtonsOptions = CamButtonOptionsParser(this.recorder.ButtonOptions);
+            this.axCamMonitor.CamMenuOptions = CamButtonOptionsParser(this.recorder.MenuOptions);
+            this.axCamMonitor.CamMenuProcessingOptions = CamButtonOptionsParser(this.recorder.ProcessingOptions);
+            this.axCamMonitor.MainPanelOptions = this.recorder.EnableMainPanel ? 1 : 0;
 
             this.logger.WriteLine(LogLevel.VERBOSE, "Viewer created", this.deviceInfo.ID);
 
@@ -105,7 +105,7 @@ namespace AxxonIntellectPlugin
         }
         private void axCamMonitor_OnMsgReceive(object sender, _DCamMonitorEvents_OnMsgReceiveEvent e)
         {
-            this.logger.WriteLine(OracleLogLevel.VERBOSE, "Viewer Message Received", "Camera: " + this.deviceInfo.ID + " " + e.msg.Replace("\r", "\\r").Replace("\n", "\\n"));
+            this.logger.WriteLine(LogLevel.VERBOSE, "Viewer Message Received", "Camera: " + this.deviceInfo.ID + " " + e.msg.Replace("\r", "\\r").Replace("\n", "\\n"));
             if (e.msg.Contains("C2C_MAX_BAND==0"))
             {
                 _are.Set();
@@ -113,7 +113,7 @@ namespace AxxonIntellectPlugin
         }
         private void axCamMonitor_OnConnectStateChanged(object sender, _DCamMonitorEvents_OnConnectStateChangedEvent e)
         {
-            this.logger.WriteLine(OracleLogLevel.VERBOSE, "Viewer State Changed", $"{e.state}");
+            this.logger.WriteLine(LogLevel.VERBOSE, "Viewer State Changed", $"{e.state}");
         }
         private void axCamMonitor_DblClick(object sender, _DCamMonitorEvents_DblClickEvent e)
         {
@@ -124,8 +124,8 @@ namespace AxxonIntellectPlugin
         {
             if (e.cam_id == -1 && !this.cameraAdded)
             {
-                var result = this.axCamMonitor.ShowCam((int)this.deviceInfo.ID, this.recorder.ServerName, 1);
-                this.logger.WriteLine(OracleLogLevel.VERBOSE, "Camera Added", "Camera: " + this.deviceInfo.ID + " added");
+                var result = this.axCamMonitor.ShowCam((int)this.deviceInfo.ID, this.recorder.VideoCompression, 1);
+                this.logger.WriteLine(LogLevel.VERBOSE, "Camera Added", "Camera: " + this.deviceInfo.ID + " added");
                 this.cameraAdded = true;
             }
         }
@@ -133,8 +133,8 @@ namespace AxxonIntellectPlugin
         public bool Connect(bool wait)
         {
             this.axCamMonitor.SetCallBackOptions((int)this.deviceInfo.ID, 0);
-            this.axCamMonitor.Connect(this.recorder.Url, this.recorder.Username, this.recorder.ServerName, this.recorder.ServerName, 0);
-            this.logger.WriteLine(OracleLogLevel.VERBOSE, "Viewer Connect", $"[Camera:{this.deviceInfo.ID}]");
+            this.axCamMonitor.Connect(this.recorder.Address, this.recorder.User, this.recorder.Password, this.recorder.Password, 0);
+            this.logger.WriteLine(LogLevel.VERBOSE, "Viewer Connect", $"[Camera:{this.deviceInfo.ID}]");
             this.PopulatePtzCapabilities();
             return IsConnected();
         }
@@ -158,11 +158,11 @@ namespace AxxonIntellectPlugin
                 this.axCamMonitor.OnVideoFrame -= axCamMonitor_OnVideoFrame;
                 this.axCamMonitor.OnCamListChange -= axCamMonitor_OnCamListChange;
                 var disconnectResult = this.axCamMonitor.Disconnect();
-                this.logger.WriteLine(OracleLogLevel.VERBOSE, "DestroyConnection", "Camera: " + this.deviceInfo.ID);
+                this.logger.WriteLine(LogLevel.VERBOSE, "DestroyConnection", "Camera: " + this.deviceInfo.ID);
             }
             catch (Exception ex)
             {
-                this.logger.WriteLine(OracleLogLevel.ERROR, "DestroyConnection" + this.deviceInfo.ID, ex);
+                this.logger.WriteLine(LogLevel.ERROR, "DestroyConnection" + this.deviceInfo.ID, ex);
             }
         }
 
@@ -294,7 +294,7 @@ namespace AxxonIntellectPlugin
                 }
             }
 
-            PtzControlHelper.HandlePtzRequest(this.logger, request, this.axCamMonitor, this.cameraSpecifics);
+            AxxonIntellectPTZController.SendPTZCommand(this.logger, request, this.axCamMonitor, this.cameraSpecifics);
         }
 
         public void SendPtzCommand(PtzCommand command, int argument)

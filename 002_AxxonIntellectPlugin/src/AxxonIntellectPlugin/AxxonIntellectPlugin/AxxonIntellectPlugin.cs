@@ -56,6 +56,8 @@ namespace AxxonIntellectPlugin
         public AxxonIntellectRecordMessageParams() { }
 
         public int manual { get; set; }
+
+        public int failed { get; set; }
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Timers;
-using AxxonIntellectPlugin.Utilities.StringFormatting;
 using IXLAVO.Integration.Util;
 using IXLAVO.Integriti.Integration.Interface;
 using IXLAVO.Integriti.Integration.Interface.InterfaceTypes;
@@ -15,8 +14,8 @@ namespace AxxonIntellectPlugin
     {
         public static bool InvokeCommand(DeviceInfo deviceInfo, AxxonIntellectCommandType commandType, BaseCommand commandData)
         {
-            var commandItem = deviceInfo.DeviceType == DeviceType.Recorder ? deviceInfo : deviceInfo.Parent;
-            var recorderConnectionDetails = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(commandItem.ItemData);
+            var commandItem = deviceInfo.DeviceType == DeviceType.Gateway ? deviceInfo : deviceInfo.Parent;
+            var recorderConnectionDetails = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(commandItem.Data);
 
             var loggingOracle = new LoggingOracle(recorderConnectionDetails);
 
@@ -25,12 +24,12 @@ namespace AxxonIntellectPlugin
                 case AxxonIntellectCommandType.PtzPreset:
                     var ptzCommand = commandData as AxxonIntellectPtzCommandData;
                     loggingOracle.LogMessage(deviceInfo, commandType.ToString(),
-                        $"Request path: {ptzCommand.PresetNumber}");
+                        $"Request path: {ptzCommand.PtzId}");
                     InvokeIidkCommand(loggingOracle, recorderConnectionDetails, deviceInfo,
                         client =>
                         {
-                            var camera = IntegrationSerializeHelper.DeserializeItem<AxxonIntellectCamera>(deviceInfo.ItemData);
-                            AxxonIntellectPtzHelper.GoToPreset(loggingOracle, new AxxonIntellectPtzPreset(deviceInfo, ptzCommand.PresetNumber.ToString()), client, camera);
+                            var camera = IntegrationSerializeHelper.DeserializeItem<AxxonIntellectCamera>(deviceInfo.Data);
+                            AxxonIntellectPTZController.SendPTZCommand(loggingOracle, new AdvancedCCTVPtzControlRequest { CameraDeviceID = deviceInfo, Command = PtzCommand.PresetGoTo, Preset = ptzCommand.PtzId.ToString() }, client, camera);
                         });
                     return true;
 
@@ -42,7 +41,7 @@ namespace AxxonIntellectPlugin
                     InvokeIidkCommand(loggingOracle, recorderConnectionDetails, deviceInfo,
                         client =>
                         {
-                            client.SendMessage(string.Format("AddCameraToMonitor:{0}:{1}", camerasToMonitorBaseCommand.MonitorId, deviceInfo.TypeIdentifier));
+                            client.SendMessage(string.Format("AddCameraToMonitor:{0}:{1}", camerasToMonitorBaseCommand.MonitorId, deviceInfo.ID));
                         });
                     return true;
 
@@ -61,15 +60,15 @@ namespace AxxonIntellectPlugin
                 case AxxonIntellectCommandType.SendCommand:
                     var sendCommand = commandData as AxxonIntellectSendCommandCommand;
                     loggingOracle.LogMessage(deviceInfo, commandType.ToString(),
-                        $"{sendCommand.CommandName}/{sendCommand.Guid}: {string.Join(@"; ", sendCommand.Parameters.Select(p => $"{p.ParameterName}={p.ParameterValue}"))}");
+                        $"{sendCommand.Action}/{sendCommand.ObjectId}: {string.Join(@"; ", sendCommand.Parameters.Select(p => $"{p.Name}={p.Value}"))}");
 
                     InvokeIidkCommand(loggingOracle, recorderConnectionDetails, deviceInfo,
                         client =>
                         {
-                            var message = string.Format("SendCommand:{0}:{1}:{2}:{3}", sendCommand.Guid, sendCommand.DeviceGuid, sendCommand.CommandName, sendCommand.Parameters.Count);
+                            var message = string.Format("SendCommand:{0}:{1}:{2}:{3}", sendCommand.ObjectId, sendCommand.ObjectType, sendCommand.Action, sendCommand.Parameters.Count);
                             for (var i = 0; i < sendCommand.Parameters.Count; i++)
                             {
-                                message += string.Format(";{0}:{1}={2}", i, sendCommand.Parameters[i].ParameterName, sendCommand.Parameters[i].ParameterValue);
+                                message += string.Format(";{0}:{1}={2}", i, sendCommand.Parameters[i].Name, sendCommand.Parameters[i].Value);
                             }
                             client.SendMessage(message);
                         });
@@ -78,32 +77,32 @@ namespace AxxonIntellectPlugin
                 case AxxonIntellectCommandType.StartMacro:
                     var macroCommand = commandData as AxxonIntellectActivateMacroCommand;
                     loggingOracle.LogMessage(deviceInfo, commandType.ToString(),
-                        $"Executing StartMacro command: {macroCommand.MacroName}");
+                        $"Executing StartMacro command: {macroCommand.MacroId}");
 
                     InvokeIidkCommand(loggingOracle, recorderConnectionDetails, deviceInfo,
                         client =>
                         {
-                            client.SendMessage(string.Format("StartMacro:{0}", macroCommand.MacroName));
+                            client.SendMessage(string.Format("StartMacro:{0}", macroCommand.MacroId));
                         });
                     return true;
 
                 case AxxonIntellectCommandType.StartRecording:
                     loggingOracle.LogMessage(deviceInfo, commandType.ToString(),
-                        $"Recording mode value: {deviceInfo.TypeIdentifier}");
+                        $"Recording mode value: {deviceInfo.ID}");
                     InvokeIidkCommand(loggingOracle, recorderConnectionDetails, deviceInfo,
                         client =>
                         {
-                            client.SendMessage(string.Format("StartRecording:{0}", deviceInfo.TypeIdentifier));
+                            client.SendMessage(string.Format("StartRecording:{0}", deviceInfo.ID));
                         });
                     return true;
 
                 case AxxonIntellectCommandType.StopRecording:
                     loggingOracle.LogMessage(deviceInfo, commandType.ToString(),
-                        $"Recording mode value: {deviceInfo.TypeIdentifier}");
+                        $"Recording mode value: {deviceInfo.ID}");
                     InvokeIidkCommand(loggingOracle, recorderConnectionDetails, deviceInfo,
                         client =>
                         {
-                            client.SendMessage(string.Format("StopRecording:{0}", deviceInfo.TypeIdentifier));
+                            client.SendMessage(string.Format("StopRecording:{0}", deviceInfo.ID));
                         });
                     return true;
 
@@ -114,7 +113,7 @@ namespace AxxonIntellectPlugin
 
         private static void InvokeIidkCommand(LoggingOracle loggingOracle, RecorderConnectionDetails recorderConnectionDetails, DeviceInfo deviceInfo, Action<IidkClient> action)
         {
-            using (var client = new IidkClient(Guid.NewGuid().ToString(), recorderConnectionDetails.IPAddress, 1030, IidkClient.ResponceType.ResponceTypeJson, recorderConnectionDetails.Password))
+            using (var client = new IidkClient(recorderConnectionDetails.Address, recorderConnectionDetails.User, 1030, IidkClient.ResponceType.ResponceTypeJson, recorderConnectionDetails.Password))
             {
                 var receivedEvent = new AutoResetEvent(false);
                 client.Connected += (sender, e) => ReceivedEvent(sender, e, receivedEvent);
@@ -123,9 +122,9 @@ namespace AxxonIntellectPlugin
 
                 bool isConnected = receivedEvent.WaitOne(TimeSpan.FromSeconds(10));
 
-                if (!client.IsOnline)
+                if (!client.IsConnected)
                 {
-                    throw new Exception("Connection to recorder failed for message with typeidentifier " + deviceInfo.TypeIdentifier + ".Recorder is not online!");
+                    throw new Exception("Connection to recorder failed for message with typeidentifier " + deviceInfo.ID + ".Recorder is not online!");
                 }
 
                 loggingOracle.MarkDeviceRunning(deviceInfo);
@@ -134,7 +133,7 @@ namespace AxxonIntellectPlugin
 
                 Thread.Sleep(TimeSpan.FromSeconds(1d));
                 client.Disconnected += (sender, e) => ReceivedEvent(sender, e, receivedEvent);
-                client.StopTransferring();
+                client.Disconnect();
             }
         }
 

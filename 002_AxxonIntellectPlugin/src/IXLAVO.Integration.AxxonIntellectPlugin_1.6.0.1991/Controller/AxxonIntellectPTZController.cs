@@ -5,7 +5,7 @@ using IXLAVO.Integriti.DbObjects;
 using IXLAVO.Integriti.Integration.Interface;
 using System;
 using System.Linq;
-using static IXLAVO.Integriti.Integration.Interface.InterfaceTypes;
+using IXLAVO.Integriti.Integration.Interface.InterfaceTypes;
 
 namespace AxxonIntellectPlugin
 {
@@ -20,17 +20,17 @@ namespace AxxonIntellectPlugin
         /// <param name="camera"></param>
         public static void SendPTZCommand(LoggingOracle loggingOracle, AdvancedCCTVPtzControlRequest request, object connection, AxxonIntellectCamera camera)
         {
-            if (ProcessPresetCommand(loggingOracle, request, connection, camera.FullyQualifiedName))
+            if (ProcessPresetCommand(loggingOracle, request, connection, camera.telemetry_id))
             {
                 return;
             }
 
-            if (ProcessContinuousMovement(loggingOracle, request, connection, camera.FullyQualifiedName))
+            if (ProcessContinuousMovement(loggingOracle, request, connection, camera.telemetry_id))
             {
                 return;
             }
             
-            ProcessDigitalMovement(loggingOracle, request, connection, camera.FullyQualifiedName);
+            ProcessDigitalMovement(loggingOracle, request, connection, camera.telemetry_id);
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace AxxonIntellectPlugin
                     movementDirection = StringTable.ReadString(4844);
                     break;
                 default:
-                    throw new Exception(string.Format("I cannot work out what the camera command is: {0}, Axxon Intellect Camera {1}", request.Command, request.Device.ToSafeString()));
+                    throw new Exception(string.Format("I cannot work out what the camera command is: {0}, Axxon Intellect Camera {1}", request.Command, request.CameraDeviceID.ToSafeString()));
             }
 
             command = string.Format("START_CAMERA_MOVEMENT {0} DIRECTION {1}", camera, movementDirection);
@@ -181,7 +181,7 @@ namespace AxxonIntellectPlugin
             switch (request.Command)
             {
                 case PtzCommand.PresetGoTo:
-                    presetNum = FindPresetById(loggingOracle, request.Device, connection, request.Preset);
+                    presetNum = FindPresetById(loggingOracle, request.CameraDeviceID, connection, request.Preset);
                     if (presetNum < 0)
                     {
                         return true;

@@ -423,6 +423,10 @@ namespace AxxonIntellectPlugin
         [AxxonDisplayName( "End Config" )]
         END_CONFIG,
 
+        [AssociatedTransition( Transitions.UpdateAlarm )]
+        [AxxonDisplayName( "Alarm Started" )]
+        ALARM_START,
+
         /// <summary>
         ///     Unknown Action Type
         /// </summary>
@@ -472,7 +476,7 @@ namespace AxxonIntellectPlugin
         ///     Add Camera to Monitor from a Recorder
         /// </summary>
         [AxxonDisplayName( "Add Camera To Monitor" )]
-        [CommandSupportedDeviceTypes( DeviceType.Recorder )]
+        [CommandSupportedDeviceTypes( DeviceType.Gateway )]
         [CommandDataType( typeof( AxxonIntellectAddCameraToMonitorCommand ) )]
         CameraToMonitorFromRecorder,
 
@@ -480,7 +484,7 @@ namespace AxxonIntellectPlugin
         ///     Start Macro on Computer
         /// </summary>
         [AxxonDisplayName("Activate Intellect Script/Macro")]
-        [CommandSupportedDeviceTypes(DeviceType.Recorder)]
+        [CommandSupportedDeviceTypes(DeviceType.Gateway)]
         [CommandDataType(typeof(AxxonIntellectActivateMacroCommand))]
         StartMacro,
 
@@ -488,7 +492,7 @@ namespace AxxonIntellectPlugin
         ///     Send Command
         /// </summary>
         [AxxonDisplayName( "Send Command" )]
-        [CommandSupportedDeviceTypes( DeviceType.Recorder )]
+        [CommandSupportedDeviceTypes( DeviceType.Gateway )]
         [CommandDataType( typeof( AxxonIntellectSendCommandCommand ) )]
         SendCommand
     }

@@ -8,6 +8,7 @@ using IXLAVO.Integriti.Integration.Interface;
 using IXLAVO.Util;
 using IXLAVO.Util.FileWriting;
 using Newtonsoft.Json;
+using InterfaceTypes = IXLAVO.Integriti.Integration.Interface.InterfaceTypes;
 
 namespace AxxonIntellectPlugin
 {
@@ -20,20 +21,20 @@ namespace AxxonIntellectPlugin
       //////////////
       var deviceList = new List<InterfaceTypes.DeviceInfo>();
       var connectDetails = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(parentInfo.Data);
-      var log = LoggingOracle.GetLog("AxxonIntellectLogger", "AxxonIntellectLogger.txt", connectDetails.Name);
+      var log = LoggingOracle.GetLog("AxxonIntellectLogger", "AxxonIntellectLogger.txt", parentInfo.Name);
       var autoResetEvent = new AutoResetEvent(false);
       var cameraList = new List<AxxonIntellectCamera>();
       var _sync = new object();
       log.LogRefreshStart(parentInfo);
       cameraList.Clear();
 
-      using(var iidkClient = new IidkClient(connectDetails.IpAddress, connectDetails.UserName, 900, IidkClient.ResponceType.ResponceTypeJson, connectDetails.Password))
+      using(var iidkClient = new IidkClient(connectDetails.Address, connectDetails.User, 900, IidkClient.ResponceType.ResponceTypeJson, connectDetails.Password))
       {
         EventHandler<IidkClient.MessageEventArgs> onMessageReceived = (s, e) =>
         {
           try
           {
-            var data = JsonConvert.DeserializeObject<AxxonIntellectMessage>(e.Text);
+            var data = JsonConvert.DeserializeObject<AxxonIntellectMessage>(e.Message);
             if (!data.Result.Equals("success"))
             {
               return;
@@ -49,7 +50,7 @@ namespace AxxonIntellectPlugin
             }
 
             var camera = data.Data.ToObject<AxxonIntellectCamera>();
-            camera.UId = FileLogger.GetHash256(camera.DisplayId, log);
+            camera.UId = FileLogger.GetHash256(camera.name, log);
             cameraList.Add(camera);
           }
           catch (Exception ex)
@@ -76,7 +77,7 @@ namespace AxxonIntellectPlugin
           log.LogCameraCount(parentInfo, cameraList.Count);
           foreach (var camera in cameraList)
           {
-            var deviceInfo = InterfaceTypes.DeviceInfo.NewInterfaceMessage(parentInfo.Id, (object)camera.Id, camera.DisplayId,
+            var deviceInfo = InterfaceTypes.DeviceInfo.NewInterfaceMessage(parentInfo.Id, (object)camera.int_obj_id, camera.name,
               InterfaceTypes.DeviceType.Camera);
             deviceInfo.Data = IntegrationSerializeHelper.SerializeItem(camera);
             deviceList.Add(deviceInfo);

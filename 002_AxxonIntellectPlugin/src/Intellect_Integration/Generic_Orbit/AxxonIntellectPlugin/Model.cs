@@ -130,6 +130,9 @@ namespace AxxonIntellectPlugin
             }
         }
         public string UserReadableObjectType => ObjectType == AxxonIntellectObjectType.Unknown ? Type : ObjectType.EnumListDisplayValue();
+        public string Result { get; set; }
+        public string OperationId { get; set; }
+        public JToken Data { get; set; }
     }
 
     [Serializable]
@@ -143,11 +146,21 @@ namespace AxxonIntellectPlugin
         public int is_recorded { get; set; }
         public int is_ring { get; set; }
         public string telemetry_id { get; set; }
+        public string UId { get; set; }
 
         [AxxonDisplayName("Enter the Id of the VITLPR object associated with this camera in the Axxon Intellect server. The Id of the VITLPR object can be found in the Axxon Intellect Server Software in the hardware tab under the VITLPR's properties.")]
         [DisplayNameAttr("Associated VITLPR Id")]
         [Display(GroupName = "License Plate Recognition/")]
         [CategoryAttr("License Plate Recognition")]
         public int? VITLPRId { get; set; }
+
+        /// <summary>
+        /// The parameters of a camera that has none stored.
+        /// </summary>
+        /// <returns>A camera with no values set</returns>
+        public static AxxonIntellectCamera DefaultParameterValues()
+        {
+            return new AxxonIntellectCamera();
+        }
     }
 }

@@ -99,6 +99,15 @@ namespace AxxonIntellectPlugin
             VideoCompression = -1;
         }
 
+        /// <summary>
+        /// The settings of a new gateway: an Intellect server on this machine, warnings and errors logged.
+        /// </summary>
+        /// <returns>The default connection details</returns>
+        public static RecorderConnectionDetails DefaultConnectionDetails()
+        {
+            return new RecorderConnectionDetails { Address = "127.0.0.1", LoggingLevel = LogLevel.WARN };
+        }
+
         public bool IsPropertyVisible(string propertyName)
         {
             switch (propertyName)
