@@ -81,8 +81,8 @@ namespace IntellectServerStandIn
                 while ((line = reader.ReadLine()) != null)
                 {
                     Console.WriteLine("<- " + line);
-                    Received?.Invoke(line);
                     Answer(writer, line);
+                    Received?.Invoke(line);
                 }
             }
             catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
