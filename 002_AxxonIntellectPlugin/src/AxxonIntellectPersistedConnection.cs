@@ -34,7 +34,10 @@ namespace AxxonIntellectPlugin
         /// <returns>True if device connection is enabled, false otherwise.</returns>
         public static bool PersistedConnectionEnabled(Guid deviceId)
         {
-            return s_activePersistedConnections.ContainsKey(deviceId) || s_pendingPersistedConnections.ContainsKey(deviceId);
+            lock (s_connectionDictionaryLock)
+            {
+                return s_activePersistedConnections.ContainsKey(deviceId) || s_pendingPersistedConnections.ContainsKey(deviceId);
+            }
         }
 
         /// <summary>
@@ -48,7 +51,10 @@ namespace AxxonIntellectPlugin
                 return;
 
             var connection = CreateConnectionDetails(deviceInfo);
-            s_activePersistedConnections[connection.DeviceId] = connection;
+            lock (s_connectionDictionaryLock)
+            {
+                s_activePersistedConnections[connection.DeviceId] = connection;
+            }
 
             // Attempt to connect. If it fails, put it into s_pendingPersistedConnections, and allow the
             // background process to try again later.
@@ -123,9 +129,12 @@ namespace AxxonIntellectPlugin
 
         private static void AttachClientEvents(AxxonIntellectConnectionDetails connection)
         {
-            connection.Client.Connected += (sender, e) => Client_Connected(connection);
-            connection.Client.Disconnected += (sender, e) => Client_ConnectionClosed(connection);
-            connection.Client.MessageReceived += (sender, e) => ClientOnMessageReceived(connection, e);
+            connection.ClientConnectedHandler = (sender, e) => Client_Connected(connection);
+            connection.ClientDisconnectedHandler = (sender, e) => Client_ConnectionClosed(connection);
+            connection.ClientMessageReceivedHandler = (sender, e) => ClientOnMessageReceived(connection, e);
+            connection.Client.Connected += connection.ClientConnectedHandler;
+            connection.Client.Disconnected += connection.ClientDisconnectedHandler;
+            connection.Client.MessageReceived += connection.ClientMessageReceivedHandler;
             connection.Logger.LogClientEventsAttached(connection.DeviceInfo);
         }
 
@@ -150,18 +159,23 @@ namespace AxxonIntellectPlugin
         public static void StopPersistedConnection(Guid deviceId)
         {
             AxxonIntellectConnectionDetails pendingConnection;
+            AxxonIntellectConnectionDetails activeConnection;
             lock (s_connectionDictionaryLock)
             {
                 if (s_pendingPersistedConnections.TryGetValue(deviceId, out pendingConnection))
                 {
                     s_pendingPersistedConnections.Remove(deviceId);
                 }
+
+                if (s_activePersistedConnections.TryGetValue(deviceId, out activeConnection))
+                {
+                    s_activePersistedConnections.Remove(deviceId);
+                }
             }
 
-            if (s_activePersistedConnections.TryGetValue(deviceId, out var activeConnection))
+            if (activeConnection != null)
             {
                 CloseClient(activeConnection);
-                s_activePersistedConnections.Remove(deviceId);
             }
 
             var connection = activeConnection ?? pendingConnection;
@@ -181,9 +195,9 @@ namespace AxxonIntellectPlugin
 
         private static void DetachClientEvents(AxxonIntellectConnectionDetails connection)
         {
-            connection.Client.Connected -= (sender, e) => Client_Connected(connection);
-            connection.Client.Disconnected -= (sender, e) => Client_ConnectionClosed(connection);
-            connection.Client.MessageReceived -= (sender, e) => ClientOnMessageReceived(connection, e);
+            connection.Client.Connected -= connection.ClientConnectedHandler;
+            connection.Client.Disconnected -= connection.ClientDisconnectedHandler;
+            connection.Client.MessageReceived -= connection.ClientMessageReceivedHandler;
             connection.Logger.LogClientEventsDetached(connection.DeviceInfo);
         }
 
@@ -216,12 +230,12 @@ namespace AxxonIntellectPlugin
                 connection.Logger.LogConnectionClosed(connection.DeviceInfo);
             }
 
-            if (!s_activePersistedConnections.ContainsKey(connection.DeviceId))
-                return;
-
-            s_activePersistedConnections.Remove(connection.DeviceId);
             lock (s_connectionDictionaryLock)
             {
+                if (!s_activePersistedConnections.ContainsKey(connection.DeviceId))
+                    return;
+
+                s_activePersistedConnections.Remove(connection.DeviceId);
                 s_pendingPersistedConnections[connection.DeviceId] = connection;
             }
             s_checkPendingConnectionsTimer.Change(10000, 60000);
@@ -362,7 +376,7 @@ namespace AxxonIntellectPlugin
                     detectionDetails.Confidence = numberDetected.validity;
                     detectionDetails.Timestamp = detectedTime;
                     detectionDetails.VehicleDescription = numberDetected.plate;
-                    detectionDetails.LPRImage = null;
+                    detectionDetails.LPRImage = connection.LoginDetails.AutoSaveLPRSnapshotsToEvidence ? numberDetected.plate_img : null;
                     break;
                 case AxxonIntellectActionType.LPR_DETECTED:
                     var lprDetectedMessageJson = JsonConvert.DeserializeObject<AxxonIntellectLPRDetectedMessageJson>(lprMessage.Params.ToObject<AxxonIntellectLPRDetectedMessageParams>().json) as AxxonIntellectLPRDetectedMessageJson;
@@ -538,6 +552,12 @@ namespace AxxonIntellectPlugin
             /// The Axxon Intellect Client, which is used to communicate with the CCTV System
             /// </summary>
             public IidkClient Client { get; set; }
+            /// <summary>
+            /// The handlers attached to the client's events, kept so that they can be detached.
+            /// </summary>
+            public EventHandler ClientConnectedHandler { get; set; }
+            public EventHandler ClientDisconnectedHandler { get; set; }
+            public EventHandler<IidkClient.MessageEventArgs> ClientMessageReceivedHandler { get; set; }
             /// <summary>
             /// The Axxon Intellect commands that will be allowed by the monitor.
             /// </summary>

@@ -66,6 +66,7 @@ namespace AxxonIntellectPlugin.Tests
             var number = this.integriti.Plates[0];
             Assert.Equal(("ABC123", 1, 87, DateTimeOffset.FromUnixTimeSeconds(1765448130)), (number.VehicleDescription, number.DeviceInfo.ID, number.Confidence, number.Timestamp));
             Assert.Contains("EVIDENCE [Axxon Intellect License Plate Detected] 3 bytes", this.integriti.Output);
+            Assert.Equal(new byte[] { 1, 2, 3 }, number.LPRImage);
             var lpr = this.integriti.Plates[1];
             Assert.Equal(("XYZ789", 1, 91, new DateTimeOffset(2026, 12, 11, 10, 15, 31, TimeSpan.FromHours(1))), (lpr.VehicleDescription, lpr.DeviceInfo.ID, lpr.Confidence, lpr.Timestamp));
         }

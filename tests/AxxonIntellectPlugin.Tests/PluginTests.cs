@@ -1,7 +1,10 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using IXLAVO.Integration.Util;
 using IXLAVO.Integriti.Integration.Interface;
 using IXLAVO.Integriti.Integration.Interface.InterfaceTypes;
@@ -79,6 +82,21 @@ namespace AxxonIntellectPlugin.Tests
             var gate = IntegrationSerializeHelper.DeserializeItem<AxxonIntellectCamera>(cameras[0].Data);
             Assert.Equal("1", gate.telemetry_id);
             Assert.Equal(64, gate.UId.Length);
+
+            // A recorder that stops after its first camera: the list is not taken as whole.
+            var listener = new TcpListener(IPAddress.Parse("127.0.0.3"), IntellectServerStandIn.IntellectServer.CameraListPort);
+            listener.Start();
+            listener.AcceptTcpClientAsync().ContinueWith(accepted => new StreamWriter(accepted.Result.GetStream()) { AutoFlush = true }
+                .WriteLine("{\"Result\":\"success\",\"OperationId\":\"cameras-list\",\"Data\":{\"int_obj_id\":1,\"name\":\"Gate\"}}"));
+            try
+            {
+                var error = Assert.Throws<Exception>(() => Plugin.RefreshChildDevices(this.integriti.Gateway(a => a.Address = "127.0.0.3")));
+                Assert.Contains("did not send its whole camera list", error.Message);
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         [Fact]
@@ -118,8 +136,10 @@ namespace AxxonIntellectPlugin.Tests
             {
                 (PtzCommand.PresetGoTo, "2", false, "GOTO_PRESET 1 2"),
                 (PtzCommand.Home, null, false, "GOTO_PRESET 1 1"),
-                (PtzCommand.PanLeft, null, true, "START_CAMERA_MOVEMENT 1 DIRECTION continuous"),
-                (PtzCommand.ZoomIn, null, true, "START_CAMERA_MOVEMENT 1 DIRECTION zoom"),
+                (PtzCommand.PanLeft, null, true, "START_CAMERA_MOVEMENT 1 DIRECTION continuous left"),
+                (PtzCommand.TiltDownRight, null, true, "START_CAMERA_MOVEMENT 1 DIRECTION continuous down_right"),
+                (PtzCommand.ZoomIn, null, true, "START_CAMERA_MOVEMENT 1 DIRECTION zoom in"),
+                (PtzCommand.ZoomOut, null, true, "START_CAMERA_MOVEMENT 1 DIRECTION zoom out"),
                 (PtzCommand.TiltUpRight, null, false, "START_CAMERA_MOVEMENT 1 DIRECTION up_right"),
                 (PtzCommand.IrisClose, null, false, "START_CAMERA_MOVEMENT 1 DIRECTION iris_close"),
             };

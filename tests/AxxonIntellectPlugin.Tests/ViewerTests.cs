@@ -78,6 +78,10 @@ namespace AxxonIntellectPlugin.Tests
 
             this.viewer.SendPlaybackCommand(PlaybackCommand.Play);
             Assert.Equal(new[] { "C2C_PLAY,1,3", "C2C_SAVE_JPEG,1" }, Monitor.Commands.Skip(2));
+            this.viewer.SendPlaybackCommand(PlaybackCommand.Pause);
+            this.viewer.SendPlaybackCommand(PlaybackCommand.FastFwd);
+            this.viewer.SendPlaybackCommand(PlaybackCommand.RevPlay);
+            Assert.Equal(new[] { "C2C_PLAY,1,0", "C2C_SAVE_JPEG,1", "C2C_PLAY,1,5", "C2C_SAVE_JPEG,1", "C2C_PLAY,1,0", "C2C_PLAY,1,-3", "C2C_SAVE_JPEG,1" }, Monitor.Commands.Skip(4));
             this.viewer.SendPlaybackCommand(new AdvancedCCTVPlaybackControlRequest { Command = PlaybackCommand.Live });
             Assert.Equal("C2C_DEACTIVATE_CAMERA,0", Monitor.Commands.Last());
             Assert.Null(Monitor.ArchiveTime);
@@ -92,7 +96,7 @@ namespace AxxonIntellectPlugin.Tests
             AxxonIntellectPTZController.DoDigitalPtzCommand(PtzCommand.TiltUpLeft, this.camera.Id, Monitor);
             Assert.Equal(new[]
             {
-                "START_CAMERA_MOVEMENT 1 DIRECTION continuous",
+                "START_CAMERA_MOVEMENT 1 DIRECTION continuous left",
                 "GOTO_PRESET 1 3",
                 "START_CAMERA_MOVEMENT 1 DIRECTION down",
                 $"ptz_analog/{this.camera.Id}/generate_event/up",

@@ -148,7 +148,7 @@ namespace AxxonIntellectPlugin
         {
             try
             {
-                this.digitalController.Dispose();
+                this.digitalController?.Dispose();
                 if (this.axCamMonitor == null)
                     return;
 
@@ -205,6 +205,7 @@ namespace AxxonIntellectPlugin
                 command = this.axCamMonitor.DoReactMonitor(chronoCommand);
                 this._are.WaitOne(5000);
                 streamMode = StreamMode.PLAYBACK;
+                this.playbackMode = PlaybackCommand.None;
             }
 
             if (request.Command == PlaybackCommand.BackPlay || request.Command == PlaybackCommand.RevPlay)
@@ -222,6 +223,7 @@ namespace AxxonIntellectPlugin
             {
                 case PlaybackCommand.None:
                     break;
+                case PlaybackCommand.StepFwd:
                 case PlaybackCommand.Play:
                     if (this.playbackMode != PlaybackCommand.StepFwd && this.playbackMode != PlaybackCommand.Play)
                     {
@@ -232,21 +234,25 @@ namespace AxxonIntellectPlugin
                     break;
                 case PlaybackCommand.Pause:
                     if (this.playbackMode != PlaybackCommand.Pause)
+                    {
+                        this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},0");
                         jpegCommand = @"C2C_SAVE_JPEG";
+                    }
                     break;
                 case PlaybackCommand.RevPlay:
+                    this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},-3");
                     jpegCommand = @"C2C_SAVE_JPEG";
                     break;
                 case PlaybackCommand.FastFwd:
+                    this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},5");
                     jpegCommand = @"C2C_SAVE_JPEG";
                     break;
                 case PlaybackCommand.FastRwd:
+                    this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},-5");
                     jpegCommand = @"C2C_SAVE_JPEG";
                     break;
                 case PlaybackCommand.BackPlay:
-                    jpegCommand = @"C2C_SAVE_JPEG";
-                    break;
-                case PlaybackCommand.StepFwd:
+                    this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},-3");
                     jpegCommand = @"C2C_SAVE_JPEG";
                     break;
                 default:
@@ -257,6 +263,7 @@ namespace AxxonIntellectPlugin
             {
                 var result = this.axCamMonitor.DoReactMonitor($@"{jpegCommand},{this.deviceInfo.ID}");
             }
+            this.playbackMode = request.Command;
         }
 
         public void GotoPlaybackTime(DateTime time, bool startPlayback)
@@ -276,7 +283,7 @@ namespace AxxonIntellectPlugin
 
         public PlaybackCommand GetPlaybackMode()
         {
-            return PlaybackCommand.None;
+            return this.playbackMode;
         }
 
         public void SendPTZCommand(AdvancedCCTVPtzControlRequest request)

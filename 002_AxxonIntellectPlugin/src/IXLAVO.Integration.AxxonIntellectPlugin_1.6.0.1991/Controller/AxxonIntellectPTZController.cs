@@ -126,26 +126,46 @@ namespace AxxonIntellectPlugin
             switch (request.Command)
             {
                 case PtzCommand.TiltUpLeft:
+                    movementDirection = "continuous " + StringTable.ReadString(4649);
+                    break;
                 case PtzCommand.TiltUp:
+                    movementDirection = "continuous up";
+                    break;
                 case PtzCommand.TiltUpRight:
+                    movementDirection = "continuous " + StringTable.ReadString(4669);
+                    break;
                 case PtzCommand.PanLeft:
+                    movementDirection = "continuous left";
+                    break;
                 case PtzCommand.PanRight:
+                    movementDirection = "continuous right";
+                    break;
                 case PtzCommand.TiltDownLeft:
+                    movementDirection = "continuous " + StringTable.ReadString(4706);
+                    break;
                 case PtzCommand.TiltDown:
+                    movementDirection = "continuous down";
+                    break;
                 case PtzCommand.TiltDownRight:
-                    movementDirection = "continuous";
+                    movementDirection = "continuous " + StringTable.ReadString(4734);
                     break;
                 case PtzCommand.ZoomIn:
+                    movementDirection = StringTable.ReadString(5266) + " in";
+                    break;
                 case PtzCommand.ZoomOut:
-                    movementDirection = StringTable.ReadString(5266);
+                    movementDirection = StringTable.ReadString(5266) + " out";
                     break;
                 case PtzCommand.FocusOut:
+                    movementDirection = StringTable.ReadString(5285) + " out";
+                    break;
                 case PtzCommand.FocusIn:
-                    movementDirection = StringTable.ReadString(5285);
+                    movementDirection = StringTable.ReadString(5285) + " in";
                     break;
                 case PtzCommand.IrisClose:
+                    movementDirection = StringTable.ReadString(5306) + " close";
+                    break;
                 case PtzCommand.IrisOpen:
-                    movementDirection = StringTable.ReadString(5306);
+                    movementDirection = StringTable.ReadString(5306) + " open";
                     break;
                 default:
                     // Not a continuous move command, we aren't processing here.

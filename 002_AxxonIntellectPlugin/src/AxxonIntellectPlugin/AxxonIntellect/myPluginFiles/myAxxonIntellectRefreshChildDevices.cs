@@ -22,7 +22,7 @@ namespace AxxonIntellectPlugin
       var deviceList = new List<InterfaceTypes.DeviceInfo>();
       var connectDetails = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(parentInfo.Data);
       var log = LoggingOracle.GetLog("AxxonIntellectLogger", "AxxonIntellectLogger.txt", parentInfo.Name);
-      var autoResetEvent = new AutoResetEvent(false);
+      using var autoResetEvent = new AutoResetEvent(false);
       var cameraList = new List<AxxonIntellectCamera>();
       var _sync = new object();
       log.LogRefreshStart(parentInfo);
@@ -51,7 +51,10 @@ namespace AxxonIntellectPlugin
 
             var camera = data.Data.ToObject<AxxonIntellectCamera>();
             camera.UId = FileLogger.GetHash256(camera.name, log);
-            cameraList.Add(camera);
+            lock (_sync)
+            {
+              cameraList.Add(camera);
+            }
           }
           catch (Exception ex)
           {
@@ -69,6 +72,10 @@ namespace AxxonIntellectPlugin
         if (!iidkClient.IsConnected)
         {
           throw new Exception("Could not connect to the recorder " + parentInfo.Name + ".");
+        }
+        if (!autoResetEventWaitHandle)
+        {
+          throw new Exception("The recorder " + parentInfo.Name + " did not send its whole camera list in time.");
         }
         log.LogConnected(parentInfo);
 
