@@ -240,6 +240,7 @@ namespace AxxonIntellectPlugin
                     }
                     break;
                 case PlaybackCommand.RevPlay:
+                case PlaybackCommand.BackPlay:
                     this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},-3");
                     jpegCommand = @"C2C_SAVE_JPEG";
                     break;
@@ -249,10 +250,6 @@ namespace AxxonIntellectPlugin
                     break;
                 case PlaybackCommand.FastRwd:
                     this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},-5");
-                    jpegCommand = @"C2C_SAVE_JPEG";
-                    break;
-                case PlaybackCommand.BackPlay:
-                    this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},-3");
                     jpegCommand = @"C2C_SAVE_JPEG";
                     break;
                 default:
