@@ -14,8 +14,8 @@ namespace AxxonIntellectPlugin
     {
         public static bool InvokeCommand(DeviceInfo deviceInfo, AxxonIntellectCommandType commandType, BaseCommand commandData)
         {
-            var commandItem = deviceInfo.DeviceType == DeviceType.Gateway ? deviceInfo : deviceInfo.Parent;
-            var recorderConnectionDetails = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(commandItem.Data);
+            var recorderDevice = deviceInfo.DeviceType == DeviceType.Gateway ? deviceInfo : deviceInfo.Parent;
+            var recorderConnectionDetails = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(recorderDevice.Data);
 
             var loggingOracle = new LoggingOracle(recorderConnectionDetails);
 

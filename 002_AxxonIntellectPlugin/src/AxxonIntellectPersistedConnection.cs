@@ -205,7 +205,7 @@ namespace AxxonIntellectPlugin
         {
             try
             {
-                ParseAxxonIntelliceMessage(connection, e.Message);
+                ParseAxxonIntellectMessage(connection, e.Message);
             }
             catch (Exception ex)
             {
@@ -289,7 +289,7 @@ namespace AxxonIntellectPlugin
             connection.Client.SendCommandAsJSON("SUBSCRIBE");
         }
 
-        private static void ParseAxxonIntelliceMessage(AxxonIntellectConnectionDetails connection, string message)
+        private static void ParseAxxonIntellectMessage(AxxonIntellectConnectionDetails connection, string message)
         {
             var axxonMessage = JsonConvert.DeserializeObject<AxxonIntellectMessage>(message);
             if (axxonMessage == null)
@@ -385,14 +385,14 @@ namespace AxxonIntellectPlugin
                         connection.Logger.Log(LogLevel.WARN, "Unable to parse LPR detected.");
                         return false;
                     }
-                    var hypotheses = lprDetectedMessageJson.hypotheses.OrderByDescending(x => x.oCRQuality).FirstOrDefault();
-                    var lprTime = DateTimeOffset.ParseExact(hypotheses.timeBest, "yyyy-MM-ddTHH:mm:ss.fffzzz", System.Globalization.CultureInfo.InvariantCulture);
+                    var bestHypothesis = lprDetectedMessageJson.hypotheses.OrderByDescending(x => x.oCRQuality).FirstOrDefault();
+                    var lprTime = DateTimeOffset.ParseExact(bestHypothesis.timeBest, "yyyy-MM-ddTHH:mm:ss.fffzzz", System.Globalization.CultureInfo.InvariantCulture);
 
                     detectionDetails = new LicensePlateDetectedDetails();
                     detectionDetails.DeviceInfo = deviceInfo;
-                    detectionDetails.Confidence = hypotheses.oCRQuality;
+                    detectionDetails.Confidence = bestHypothesis.oCRQuality;
                     detectionDetails.Timestamp = lprTime;
-                    detectionDetails.VehicleDescription = hypotheses.plateFull;
+                    detectionDetails.VehicleDescription = bestHypothesis.plateFull;
                     detectionDetails.LPRImage = null;
                     break;
             }

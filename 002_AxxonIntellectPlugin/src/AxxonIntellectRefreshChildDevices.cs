@@ -22,7 +22,7 @@ namespace AxxonIntellectPlugin
       var deviceList = new List<InterfaceTypes.DeviceInfo>();
       var connectDetails = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(parentInfo.Data);
       var log = LoggingOracle.GetLog("AxxonIntellectLogger", "AxxonIntellectLogger.txt", parentInfo.Name);
-      using var autoResetEvent = new AutoResetEvent(false);
+      using var cameraListEnded = new AutoResetEvent(false);
       var cameraList = new List<AxxonIntellectCamera>();
       var _sync = new object();
       log.LogRefreshStart(parentInfo);
@@ -42,7 +42,7 @@ namespace AxxonIntellectPlugin
 
             if (data.OperationId.Equals("options-search"))
             {
-              autoResetEvent.Set();
+              cameraListEnded.Set();
             }
             if (!data.OperationId.Equals("cameras-list"))
             {
@@ -67,13 +67,13 @@ namespace AxxonIntellectPlugin
 
         iidkClient.Connect();
 
-        var autoResetEventWaitHandle = autoResetEvent.WaitOne(TimeSpan.FromSeconds(10));
+        var cameraListComplete = cameraListEnded.WaitOne(TimeSpan.FromSeconds(10));
 
         if (!iidkClient.IsConnected)
         {
           throw new Exception("Could not connect to the recorder " + parentInfo.Name + ".");
         }
-        if (!autoResetEventWaitHandle)
+        if (!cameraListComplete)
         {
           throw new Exception("The recorder " + parentInfo.Name + " did not send its whole camera list in time.");
         }

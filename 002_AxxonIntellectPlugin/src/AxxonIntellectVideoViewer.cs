@@ -25,7 +25,7 @@ namespace AxxonIntellectPlugin
         private IViewerNotification viewerNotificationSink;
         private AxCamMonitor axCamMonitor;
         private bool cameraAdded;
-        private readonly AutoResetEvent _are = new AutoResetEvent(false);
+        private readonly AutoResetEvent archiveLoaded = new AutoResetEvent(false);
         private readonly VideoErrorControl videoErrorControl;
         private DigitalPtzController digitalController;
         private PlaybackCommand playbackMode;
@@ -83,17 +83,17 @@ namespace AxxonIntellectPlugin
             if (string.IsNullOrWhiteSpace(camButtonsOptions))
                 return 0;
 
-            int Flags = 0;
+            int flags = 0;
             foreach (var option in camButtonsOptions.Split(','))
             {
                 if (Enum.TryParse(option, out CamButtonOptions camButtonOption))
-                    Flags |= (int)camButtonOption;
+                    flags |= (int)camButtonOption;
                 else if (Enum.TryParse(option, out CamMenuOptions camMenuOption))
-                    Flags |= (int)camMenuOption;
+                    flags |= (int)camMenuOption;
                 else if (Enum.TryParse(option, out CamMenuProcessingOptions camMenuProcessingOption))
-                    Flags |= (int)camMenuProcessingOption;
+                    flags |= (int)camMenuProcessingOption;
             }
-            return Flags;
+            return flags;
         }
 
         private void axCamMonitor_OnVideoFrame(object sender, _DCamMonitorEvents_OnVideoFrameEvent e)
@@ -108,7 +108,7 @@ namespace AxxonIntellectPlugin
             this.logger.WriteLine(LogLevel.VERBOSE, "Viewer Message Received", "Camera: " + this.deviceInfo.ID + " " + e.msg.Replace("\r", "\\r").Replace("\n", "\\n"));
             if (e.msg.Contains("C2C_MAX_BAND==0"))
             {
-                _are.Set();
+                archiveLoaded.Set();
             }
         }
         private void axCamMonitor_OnConnectStateChanged(object sender, _DCamMonitorEvents_OnConnectStateChangedEvent e)
@@ -200,10 +200,10 @@ namespace AxxonIntellectPlugin
                 this.digitalController.Enable();
                 this.logger.WriteLine(LogLevel.OUTBOUND, MethodBase.GetCurrentMethod().Name, $"[DateTime:{request.Time}]");
                 var command = this.axCamMonitor.DoReactMonitor($@"C2C_DEACTIVATE_CAMERA,1,{this.deviceInfo.ID}");
-                this._are.Reset();
+                this.archiveLoaded.Reset();
                 var chronoCommand = $"C2C_LOAD_ARCHIVE,{this.deviceInfo.ID},{request.Time.Day},{request.Time.Month},{request.Time.Year},{request.Time.Hour},{request.Time.Minute}";
                 command = this.axCamMonitor.DoReactMonitor(chronoCommand);
-                this._are.WaitOne(5000);
+                this.archiveLoaded.WaitOne(5000);
                 streamMode = StreamMode.PLAYBACK;
                 this.playbackMode = PlaybackCommand.None;
             }
@@ -313,18 +313,18 @@ namespace AxxonIntellectPlugin
 
         private void PopulatePtzCapabilities()
         {
-            var capobj = new DeviceCapabilities();
-            capobj.PtzPresets = new List<PtzPresetDetails>();
-            capobj.PtzToursPreset = new List<PtzPresetDetails>();
-            capobj.CctvSupportedPlaybackCommands = PlaybackCommand.FastRwd | PlaybackCommand.Pause | PlaybackCommand.Play | PlaybackCommand.Live | PlaybackCommand.FastFwd | PlaybackCommand.RevPlay | PlaybackCommand.StepFwd | PlaybackCommand.BackPlay;
-            capobj.PtzAbsoluteSupportedRanges = new List<double>() { -0.5, 0, 1, 4 };
-            capobj.SupportsPlaybackDescription = true;
+            var capabilities = new DeviceCapabilities();
+            capabilities.PtzPresets = new List<PtzPresetDetails>();
+            capabilities.PtzToursPreset = new List<PtzPresetDetails>();
+            capabilities.CctvSupportedPlaybackCommands = PlaybackCommand.FastRwd | PlaybackCommand.Pause | PlaybackCommand.Play | PlaybackCommand.Live | PlaybackCommand.FastFwd | PlaybackCommand.RevPlay | PlaybackCommand.StepFwd | PlaybackCommand.BackPlay;
+            capabilities.PtzAbsoluteSupportedRanges = new List<double>() { -0.5, 0, 1, 4 };
+            capabilities.SupportsPlaybackDescription = true;
 
-            if (capobj.SupportsDigitalPtz)
+            if (capabilities.SupportsDigitalPtz)
             {
-                capobj.PtzSupportedCommands = PtzCommand.ZoomInDigital | PtzCommand.ZoomOutDigital | PtzCommand.PanUpDigital | PtzCommand.PanDownDigital | PtzCommand.PanLeftDigital | PtzCommand.PanRightDigital;
+                capabilities.PtzSupportedCommands = PtzCommand.ZoomInDigital | PtzCommand.ZoomOutDigital | PtzCommand.PanUpDigital | PtzCommand.PanDownDigital | PtzCommand.PanLeftDigital | PtzCommand.PanRightDigital;
             }
-            this.deviceCapabilities = capobj;
+            this.deviceCapabilities = capabilities;
         }
 
         public DeviceCapabilities GetDeviceCapabilities(DeviceInfo deviceInfo)
