@@ -120,7 +120,7 @@ namespace AxxonIntellectPlugin
 
                 client.Connect();
 
-                bool isConnected = receivedEvent.WaitOne(TimeSpan.FromSeconds(10));
+                receivedEvent.WaitOne(TimeSpan.FromSeconds(10));
 
                 if (!client.IsConnected)
                 {

@@ -95,10 +95,9 @@ namespace AxxonIntellectPlugin
 
             command = string.Format("START_CAMERA_MOVEMENT {0} DIRECTION {1}", camera, movementDirection);
 
-            if (connection is AxCamMonitor)
+            if (connection is AxCamMonitor camMonitor)
             {
-                var camMonitor = connection as AxCamMonitor;
-                int return_status = camMonitor.SendRawMessage(command);
+                camMonitor.SendRawMessage(command);
             }
             else
             {
@@ -174,10 +173,9 @@ namespace AxxonIntellectPlugin
 
             command = string.Format("START_CAMERA_MOVEMENT {0} DIRECTION {1}", camera, movementDirection);
 
-            if (connection is AxCamMonitor)
+            if (connection is AxCamMonitor camMonitor)
             {
-                var camMonitor = connection as AxCamMonitor;
-                int return_status = camMonitor.SendRawMessage(command);
+                camMonitor.SendRawMessage(command);
             }
             else
             {
@@ -219,9 +217,8 @@ namespace AxxonIntellectPlugin
 
             var command = string.Format("GOTO_PRESET {0} {1}", camera, presetNum);
 
-            if (connection is AxCamMonitor)
+            if (connection is AxCamMonitor camMonitor)
             {
-                var camMonitor = connection as AxCamMonitor;
                 camMonitor.SendRawMessage(command);
             }
             else
@@ -315,7 +312,7 @@ namespace AxxonIntellectPlugin
 
             if (!string.IsNullOrWhiteSpace(secondAction))
             {
-                int return_status = camMonitor.DoReactMonitor(string.Format("ptz_analog/{0}/generate_event/{1}", deviceId, secondAction));
+                camMonitor.DoReactMonitor(string.Format("ptz_analog/{0}/generate_event/{1}", deviceId, secondAction));
             }
         }
     }

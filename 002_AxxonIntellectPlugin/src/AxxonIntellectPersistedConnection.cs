@@ -309,8 +309,7 @@ namespace AxxonIntellectPlugin
             // LPR saved form Axxon.
             if (axxonMessage.ActionType == AxxonIntellectActionType.NUMBER_DETECTED || axxonMessage.ActionType == AxxonIntellectActionType.LPR_DETECTED)
             {
-                var lprDetected = LprDetected(connection, axxonMessage);
-                if (lprDetected)
+                if (LprDetected(connection, axxonMessage))
                     return;
             }
 
@@ -379,7 +378,7 @@ namespace AxxonIntellectPlugin
                     detectionDetails.LPRImage = connection.LoginDetails.AutoSaveLPRSnapshotsToEvidence ? numberDetected.plate_img : null;
                     break;
                 case AxxonIntellectActionType.LPR_DETECTED:
-                    var lprDetectedMessageJson = JsonConvert.DeserializeObject<AxxonIntellectLPRDetectedMessageJson>(lprMessage.Params.ToObject<AxxonIntellectLPRDetectedMessageParams>().json) as AxxonIntellectLPRDetectedMessageJson;
+                    var lprDetectedMessageJson = JsonConvert.DeserializeObject<AxxonIntellectLPRDetectedMessageJson>(lprMessage.Params.ToObject<AxxonIntellectLPRDetectedMessageParams>().json);
                     if (lprDetectedMessageJson?.hypotheses == null || !lprDetectedMessageJson.hypotheses.Any())
                     {
                         connection.Logger.Log(LogLevel.WARN, "Unable to parse LPR detected.");

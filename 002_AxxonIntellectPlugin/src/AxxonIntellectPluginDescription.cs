@@ -85,21 +85,17 @@ namespace AxxonIntellectPlugin
         /// <returns>The serialized string that represents the data being objected in. I.e. XML</returns>
         public string SerializePluginObject(object data)
         {
-            if (data is BaseCommand)
+            if (data is BaseCommand command)
             {
-                return data is BaseCommand command ? IntegrationSerializeHelper.SerializeItem(command) : null;
+                return IntegrationSerializeHelper.SerializeItem(command);
             }
-            if (data is AxxonIntellectParameter)
+            if (data is AxxonIntellectParameter parameter)
             {
-                return data is AxxonIntellectParameter config
-                    ? IntegrationSerializeHelper.SerializeItem(config)
-                    : null;
+                return IntegrationSerializeHelper.SerializeItem(parameter);
             }
-            if (data is AxxonIntellectCamera)
+            if (data is AxxonIntellectCamera camera)
             {
-                return data is AxxonIntellectCamera config
-                    ? IntegrationSerializeHelper.SerializeItem(config)
-                    : null;
+                return IntegrationSerializeHelper.SerializeItem(camera);
             }
 
             return null;
@@ -302,8 +298,7 @@ namespace AxxonIntellectPlugin
         /// <returns>Return an instance of the command</returns>
         public object GetCommand(long commandId, string serializedCommandData)
         {
-            var cmdType = (AxxonIntellectCommandType)commandId;
-            return GenericCommand.CreateCommand(cmdType, IntegrationSerializeHelper.DeserializeItem<BaseCommand>(serializedCommandData));
+            return GenericCommand.CreateCommand((AxxonIntellectCommandType)commandId, IntegrationSerializeHelper.DeserializeItem<BaseCommand>(serializedCommandData));
         }
 
         /// <summary>
@@ -341,9 +336,7 @@ namespace AxxonIntellectPlugin
                 throw new Exception(string.Format(AxxonIntellectLocals.PTZ_Control_NO_CONFIG, request.CameraDeviceID, request.CameraDeviceID.Name));
             }
 
-            var recorderToUse = PluginJsonSerialiser.GetData(request.CameraDeviceID.Parent);
-
-            var recorder = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(recorderToUse);
+            var recorder = IntegrationSerializeHelper.DeserializeItem<RecorderConnectionDetails>(PluginJsonSerialiser.GetData(request.CameraDeviceID.Parent));
 
             // Build a logging class for the following process.
             var logger = new LoggingOracle(IntegrationName, LogPrefix.getLogPrefix(PluginName), recorder.LoggingLevel);
@@ -359,7 +352,7 @@ namespace AxxonIntellectPlugin
                 iidkClient.Connected += readyHandler;
                 iidkClient.Connect();
 
-                bool success = authCallback.WaitOne(TimeSpan.FromSeconds(10)); // Wait for the IidkClient to callback OnIidkReadyEvent
+                authCallback.WaitOne(TimeSpan.FromSeconds(10)); // Wait for the IidkClient to callback OnIidkReadyEvent
                 if (!iidkClient.IsConnected)
                 {
                     throw new Exception(string.Format(AxxonIntellectLocals.PTZ_Control_NO_AUTH_IID, request.CameraDeviceID,

@@ -84,7 +84,7 @@ namespace AxxonIntellectPlugin
           log.LogCameraCount(parentInfo, cameraList.Count);
           foreach (var camera in cameraList)
           {
-            var deviceInfo = InterfaceTypes.DeviceInfo.NewInterfaceMessage(parentInfo.Id, (object)camera.int_obj_id, camera.name,
+            var deviceInfo = InterfaceTypes.DeviceInfo.NewInterfaceMessage(parentInfo.Id, camera.int_obj_id, camera.name,
               InterfaceTypes.DeviceType.Camera);
             deviceInfo.Data = IntegrationSerializeHelper.SerializeItem(camera);
             deviceList.Add(deviceInfo);

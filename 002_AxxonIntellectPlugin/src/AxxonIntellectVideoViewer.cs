@@ -124,7 +124,7 @@ namespace AxxonIntellectPlugin
         {
             if (e.cam_id == -1 && !this.cameraAdded)
             {
-                var result = this.axCamMonitor.ShowCam((int)this.deviceInfo.ID, this.recorder.VideoCompression, 1);
+                this.axCamMonitor.ShowCam((int)this.deviceInfo.ID, this.recorder.VideoCompression, 1);
                 this.logger.WriteLine(LogLevel.VERBOSE, "Camera Added", "Camera: " + this.deviceInfo.ID + " added");
                 this.cameraAdded = true;
             }
@@ -157,7 +157,7 @@ namespace AxxonIntellectPlugin
                 this.axCamMonitor.OnMsgReceive -= axCamMonitor_OnMsgReceive;
                 this.axCamMonitor.OnVideoFrame -= axCamMonitor_OnVideoFrame;
                 this.axCamMonitor.OnCamListChange -= axCamMonitor_OnCamListChange;
-                var disconnectResult = this.axCamMonitor.Disconnect();
+                this.axCamMonitor.Disconnect();
                 this.logger.WriteLine(LogLevel.VERBOSE, "DestroyConnection", "Camera: " + this.deviceInfo.ID);
             }
             catch (Exception ex)
@@ -175,7 +175,7 @@ namespace AxxonIntellectPlugin
             if (this.streamMode != StreamMode.LIVE && this.IsConnected())
             {
                 this.logger.WriteLine(LogLevel.OUTBOUND, MethodBase.GetCurrentMethod().Name, this.deviceInfo.ID);
-                var command = this.axCamMonitor.DoReactMonitor(@"C2C_DEACTIVATE_CAMERA,0");
+                this.axCamMonitor.DoReactMonitor(@"C2C_DEACTIVATE_CAMERA,0");
                 this.streamMode = StreamMode.LIVE;
                 this.playbackMode = PlaybackCommand.Live;
             }
@@ -199,10 +199,10 @@ namespace AxxonIntellectPlugin
             {
                 this.digitalController.Enable();
                 this.logger.WriteLine(LogLevel.OUTBOUND, MethodBase.GetCurrentMethod().Name, $"[DateTime:{request.Time}]");
-                var command = this.axCamMonitor.DoReactMonitor($@"C2C_DEACTIVATE_CAMERA,1,{this.deviceInfo.ID}");
+                this.axCamMonitor.DoReactMonitor($@"C2C_DEACTIVATE_CAMERA,1,{this.deviceInfo.ID}");
                 this.archiveLoaded.Reset();
                 var chronoCommand = $"C2C_LOAD_ARCHIVE,{this.deviceInfo.ID},{request.Time.Day},{request.Time.Month},{request.Time.Year},{request.Time.Hour},{request.Time.Minute}";
-                command = this.axCamMonitor.DoReactMonitor(chronoCommand);
+                this.axCamMonitor.DoReactMonitor(chronoCommand);
                 this.archiveLoaded.WaitOne(5000);
                 streamMode = StreamMode.PLAYBACK;
                 this.playbackMode = PlaybackCommand.None;
@@ -212,7 +212,7 @@ namespace AxxonIntellectPlugin
             {
                 if (this.playbackMode != request.Command && this.playbackMode != PlaybackCommand.BackPlay && this.playbackMode != PlaybackCommand.RevPlay)
                 {
-                    var stopCommand = this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},0");
+                    this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},0");
                     System.Threading.Thread.Sleep(500);
                 }
             }
@@ -227,7 +227,7 @@ namespace AxxonIntellectPlugin
                 case PlaybackCommand.Play:
                     if (this.playbackMode != PlaybackCommand.StepFwd && this.playbackMode != PlaybackCommand.Play)
                     {
-                        var result = this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},3");
+                        this.axCamMonitor.DoReactMonitor($@"C2C_PLAY,{this.deviceInfo.ID},3");
                         System.Threading.Thread.Sleep(500);
                     }
                     jpegCommand = @"C2C_SAVE_JPEG";
@@ -258,7 +258,7 @@ namespace AxxonIntellectPlugin
 
             if (!string.IsNullOrWhiteSpace(jpegCommand))
             {
-                var result = this.axCamMonitor.DoReactMonitor($@"{jpegCommand},{this.deviceInfo.ID}");
+                this.axCamMonitor.DoReactMonitor($@"{jpegCommand},{this.deviceInfo.ID}");
             }
             this.playbackMode = request.Command;
         }
